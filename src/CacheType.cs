@@ -1,0 +1,8 @@
+/// <summary>
+/// Cache lifetime kinds; only two values, NORMAL and FOREVER.
+/// </summary>
+public enum CacheType
+{
+    NORMAL,
+    FOREVER,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Distribution channel; SDK is 0, Default is 1.
+/// </summary>
+public enum ChannelType
+{
+    SDK,
+
+    Default,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Character kind; Automan is 0, Monster is 1.
+/// </summary>
+public enum CharaType
+{
+    Automan,
+
+    Monster
+}

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Reports the base class type a component registers under.
+/// </summary>
+public interface IRegisteredComponent
+{
+    Type GetRegisteredComponentBaseClassType();
+}
