@@ -228,9 +228,9 @@ public class DinosaurPanel : BasePanel
             }
             else
             {
-                // UnLockType.None means the character is bought with coins rather than earned
+                // UnLockType.Coin means the character is bought with coins rather than earned
                 // through a mission.
-                if (unLockType != UnLockType.None)
+                if (unLockType != UnLockType.Coin)
                 {
                     // unLocckValue 0 gives a division that clamps to 0 or NaN, so mission types
                     // need a positive value.

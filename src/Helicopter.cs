@@ -52,7 +52,7 @@ public class Helicopter : MonoBehaviour
 
     void Update()
     {
-        if(GameMgr.Instance.gameState == GameState.Gameing)
+        if(GameMgr.Instance.gameState == GameState.Playing)
         {
             intervalCounter += Time.deltaTime;
             // With 0.3 seconds between attacks, this means about three checks per second, each

@@ -3,14 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
 
-public enum NoteTipsPosType
-{
-    LeftButtom,
-    LeftTop,
-    RightTop,
-    RightButtom
-}
-
 public class ShowTipsBar : MonoBehaviour
 {
     /// <summary>

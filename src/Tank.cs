@@ -42,7 +42,7 @@ public class Tank : MonoBehaviour
 
     void Update()
     {
-        if(GameMgr.Instance.gameState == GameState.Gameing)
+        if(GameMgr.Instance.gameState == GameState.Playing)
         {
             intervalCounter += Time.deltaTime;
             if (intervalCounter > attackInterval)

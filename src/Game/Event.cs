@@ -1,0 +1,9 @@
+namespace Game
+{
+    /// <summary>
+    /// An event raised to OnEvent listeners.
+    /// </summary>
+    public class Event
+    {
+    }
+}
