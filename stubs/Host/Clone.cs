@@ -23,7 +23,7 @@ namespace UnityStandIn
             {
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
                 foreach (var f in OwnFields(original.GetType(), typeof(Object)))
-                    f.SetValue(copy, CopyValue(f.GetValue(original), new Dictionary<object, object>(), false));
+                    f.SetValue(copy, CopyValue(f.GetValue(original), new Dictionary<object, object>(ReferenceEqualityComparer.Instance), false));
                 copy.name = original.name + "(Clone)";
                 return copy;
             }

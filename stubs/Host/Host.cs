@@ -47,18 +47,19 @@ namespace UnityStandIn
             nextFrame = new List<Action>();
             foreach (var a in actions) Guard(a);
 
-            foreach (var c in Live()) if (!c.started) { c.started = true; StartMessage(c); }
+            var live = Live();
+            foreach (var c in live) if (!c.started && c.enabledState) { c.started = true; StartMessage(c); }
             // Fixed steps of Time.fixedDeltaTime on scaled time: one a frame at timeScale 1, none while paused.
             for (fixedClock += dt; fixedClock >= Time.fixedDeltaTime - 1e-6f; fixedClock -= Time.fixedDeltaTime)
             {
-                Message("FixedUpdate");
+                Message(live, "FixedUpdate");
                 Guard(() => PhysicsStep?.Invoke(Time.fixedDeltaTime));
             }
-            Message("Update");
+            Message(live, "Update");
             foreach (var co in coroutines.ToArray()) if (!co.Done && Ready(co)) Step(co);
             Guard(() => TweenStep?.Invoke(dt, FrameTime));
             Guard(() => AnimationStep?.Invoke(dt));
-            Message("LateUpdate");
+            Message(live, "LateUpdate");
             foreach (var co in coroutines.ToArray()) if (!co.Done && co.Waiting is WaitForEndOfFrame) Step(co);
             coroutines.RemoveAll(c => c.Done);
 
@@ -74,15 +75,16 @@ namespace UnityStandIn
             foreach (var c in Live(false)) Call(c, "OnApplicationQuit");
         }
 
-        // Components of active objects; by default only those enabled (OnEnable sent).
+        // Components of active objects; by default only those enabled (OnEnable sent, so active too).
         static List<Component> Live(bool enabledOnly = true) =>
-            GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+            GameObject.scene.Where(g => enabledOnly || g.activeInHierarchy).SelectMany(g => g.components)
                 .Where(c => !enabledOnly || c.enabledState).ToList();
 
-        static void Message(string name)
+        // Components that started before this frame's updates and are still enabled get the message.
+        static void Message(List<Component> live, string name)
         {
-            foreach (var c in Live())
-                if (c.started && c.enabledState && !c.destroyed && c.gameObject.activeInHierarchy) Call(c, name);
+            foreach (var c in live)
+                if (c.started && c.enabledState && !c.destroyed) Call(c, name);
         }
 
         static void StartMessage(Component c)
