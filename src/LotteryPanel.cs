@@ -93,11 +93,11 @@ public class LotteryPanel : BasePanel
         }
 
         float perAngle = 360f / types.Length;
-        // Aims at the sector centre, e.g. index 3 of eight (45°) ends at -157.5°, then 2542.5°
-        // more gives the spin its turns.
+        // Aims at the sector centre, e.g. index 3 of eight (45°) ends at -157.5°, then 2520°
+        // more (seven whole turns) gives the spin its turns.
         var endangle = -1f * (perAngle * targetIndex + perAngle / 2f);
 
-        float zangle = endangle - 2542.5f;
+        float zangle = endangle - 2520f;
 
         lottery.transform.DORotate(Vector3.forward * zangle, 8, RotateMode.Fast).SetEase(Ease.InOutCirc).OnComplete(() =>
         {

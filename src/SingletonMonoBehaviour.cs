@@ -1,33 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Scene singleton: Instance is the scene's T, or a new "(Singleton)"-named object carrying one.
+/// Scene singleton: Instance is the scene's T, or a new "(Singleton)"-named object carrying one,
+/// found the same way as MonoSingletonBase's.
 /// </summary>
 public abstract class SingletonMonoBehaviour<T> : MonoBehaviour, ISingletonMonoBehaviour where T : MonoBehaviour
 {
-    private static T instance;
-
     public static T Instance
     {
-        get
-        {
-            if (null == instance)
-            {
-                instance = FindObjectOfType<T>();
-                if (null == instance)
-                {
-                    instance = new GameObject
-                    {
-                        name = "(Singleton)" + typeof(T)
-                    }.AddComponent<T>();
-                }
-            }
-            return instance;
-        }
+        get { return MonoSingletonBase<T>.Instance; }
     }
 
     public bool isSingletonObject
     {
-        get { return instance == this; }
+        get { return Instance == this; }
     }
 }

@@ -21,16 +21,22 @@ namespace Play
             var p = PlayerData.Instance.playerData.playerInfo;
             Console.WriteLine($"player: {p.nickName} | coins {p.coin} | best {p.highScore} | multiplier x{p.scoreScale}" +
                 $" | dinosaur {p.dinasourId} {DinosaurName(p.dinasourId)} | unlocked {string.Join(",", p.unLockDinasours)} | plays {p.play}");
+            var audio = AudioManager.Instance;
+            var build = BuildSetting.Instance;
+            Console.WriteLine($"audio: music {audio.MusicVolume:0.##} | sound {audio.SoundVolume:0.##}");
+            Console.WriteLine($"app: init coin {LorbetraSdkUtil.GetInstance().addInitCoinCount} | coin gift limit {build.coinGiftDailyLimit} | try limit {build.tryDinosaurDailyLimit}");
 
             var game = GameMgr.Instance;
             if (game.gameState != GameState.Playing || game.dinosourList == null || game.dinosourList.Count == 0)
             {
                 return;
             }
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "round: {0:0.0} s left", Convert.ToDouble(game.leftGamePlayTime)));
+            var player = game.dinosourList.FirstOrDefault(d => d != null && !d.isNpc);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "round: {0:0.0} s left | your coin range {1:0.#}",
+                Convert.ToDouble(game.leftGamePlayTime), player?.checkCoinRadius));
             foreach (var d in game.dinosourList.Where(d => d != null).OrderByDescending(d => d.ScoreCount))
             {
-                var you = d.isNpc ? "" : $" | coins {d.CoinCount} | at {d.transform.position.x:0},{d.transform.position.z:0} (you)";
+                var you = d.isNpc ? "" : $" | coins {d.CoinCount} | at {Mathf.RoundToInt(d.transform.position.x)},{Mathf.RoundToInt(d.transform.position.z)} (you)";
                 Console.WriteLine($"  {game.GetCurRank(d)}. {d.infoData?.nickName} ({DinosaurName(d.dinasourId)}) | score {d.ScoreCount}" +
                     $" | level {d.DinasourLevel} | prop {d.dinosaurProp.curPropType}{you}");
             }

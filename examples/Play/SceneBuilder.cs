@@ -103,7 +103,7 @@ namespace Play
                 }
             }
             Place("Scene/Tank", arena, new Vector3(0, 0, -66));
-            Place("Scene/Helicopter", arena, new Vector3(66, 0, 0));
+            Place("Scene/Helicopter", arena, new Vector3(66, 8, 0));
         }
 
         static Vector3 OnCircle(float radius, float degrees)
