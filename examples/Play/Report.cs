@@ -25,6 +25,9 @@ namespace Play
             var build = BuildSetting.Instance;
             Console.WriteLine($"audio: music {audio.MusicVolume:0.##} | sound {audio.SoundVolume:0.##}");
             Console.WriteLine($"app: init coin {LorbetraSdkUtil.GetInstance().addInitCoinCount} | coin gift limit {build.coinGiftDailyLimit} | try limit {build.tryDinosaurDailyLimit}");
+            var music = audio.GetComponent<AudioSource>();
+            var adsReady = (bool)typeof(AdManager).GetField("isReady", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdManager.Instance);
+            Console.WriteLine($"music: {(music.isPlaying ? music.clip.name : "none")} | ads {(adsReady ? "ready" : "not ready")}");
 
             var game = GameMgr.Instance;
             if (game.gameState != GameState.Playing || game.dinosourList == null || game.dinosourList.Count == 0)
@@ -34,11 +37,19 @@ namespace Play
             var player = game.dinosourList.FirstOrDefault(d => d != null && !d.isNpc);
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "round: {0:0.0} s left | your coin range {1:0.#}",
                 Convert.ToDouble(game.leftGamePlayTime), player?.checkCoinRadius));
+            var obstacles = GameObject.Find("Arena").GetComponentsInChildren<PlanetObjBase>(true).Where(o => !(o is PropItemBox)).ToList();
+            Console.WriteLine($"obstacles: {obstacles.Count(o => o.gameObject.activeSelf)} of {obstacles.Count} standing");
             foreach (var d in game.dinosourList.Where(d => d != null).OrderByDescending(d => d.ScoreCount))
             {
-                var you = d.isNpc ? "" : $" | coins {d.CoinCount} | at {Mathf.RoundToInt(d.transform.position.x)},{Mathf.RoundToInt(d.transform.position.z)} (you)";
+                var at = $" | at {Mathf.RoundToInt(d.transform.position.x)},{Mathf.RoundToInt(d.transform.position.z)}";
+                var you = d.isNpc ? at : $" | coins {d.CoinCount}{at} (you) | destroyed {d.DestroyCount}";
                 Console.WriteLine($"  {game.GetCurRank(d)}. {d.infoData?.nickName} ({DinosaurName(d.dinasourId)}) | score {d.ScoreCount}" +
-                    $" | level {d.DinasourLevel} | prop {d.dinosaurProp.curPropType}{you}");
+                    $" | level {d.DinasourLevel} | prop {d.dinosaurProp.curPropType}{you} | scale {d.dinosaurMove.bodyScale:0.##}");
+            }
+            // The tanks and helicopters out on patrol.
+            foreach (var m in Object.FindObjectsOfType<MoveObject>().OrderBy(m => m.name))
+            {
+                Console.WriteLine($"  {m.name} at {Mathf.RoundToInt(m.transform.position.x)},{Mathf.RoundToInt(m.transform.position.z)}");
             }
         }
 

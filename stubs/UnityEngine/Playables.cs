@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Playables): a timeline reduced to its signals, each calling a
-// method on the director's object by SendMessage when the playing time passes it.
+// method on the director's object by SendMessage when the playing time passes it, and its activation
+// clips, each turning on a child of the director's object at its start.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -17,7 +18,15 @@ namespace UnityEngine.Playables
             public string method;
         }
 
+        [System.Serializable]
+        public class Activation
+        {
+            public float time;
+            public string target;
+        }
+
         public List<Signal> signals = new List<Signal>();
+        public List<Activation> activations = new List<Activation>();
     }
 
     public class PlayableDirector : Behaviour
@@ -48,11 +57,17 @@ namespace UnityEngine.Playables
             time = 0f;
         }
 
-        // Sends the signals in [time, time + dt) in time order; the director stops after its last signal.
+        // Turns on the activation targets and sends the signals in [time, time + dt), signals in time
+        // order; the director stops after its last signal or activation.
         void Advance(float dt)
         {
             float from = time, to = time + dt, end = 0f;
             time = to;
+            foreach (var a in playableAsset?.activations ?? new List<PlayableAsset.Activation>())
+            {
+                end = Mathf.Max(end, a.time);
+                if (a.time >= from && a.time < to) transform.Find(a.target)?.gameObject.SetActive(true);
+            }
             var due = new List<PlayableAsset.Signal>();
             foreach (var s in playableAsset?.signals ?? new List<PlayableAsset.Signal>())
             {
