@@ -48,11 +48,8 @@ public class PlanetObjBase : MonoBehaviour
         {
             return;
         }
-        Init();
         curAttacker = atker;
-        curHp -= atker.attack;
-        hitTimes++;
-        if (curHp <= 0)
+        if (TakeDamage(atker.attack))
         {
             BeDestory(atker);
             return;
@@ -69,13 +66,21 @@ public class PlanetObjBase : MonoBehaviour
         {
             return;
         }
-        Init();
-        curHp -= prop.attack;
-        hitTimes++;
-        if (curHp <= 0)
+        if (TakeDamage(prop.attack))
         {
             BeDestory(prop.selfDinosaur.dinosaurMove);
         }
+    }
+
+    /// <summary>
+    /// Takes one hit of that attack; true when it leaves no hit points.
+    /// </summary>
+    private bool TakeDamage(int attack)
+    {
+        Init();
+        curHp -= attack;
+        hitTimes++;
+        return curHp <= 0;
     }
 
     public virtual void BeDestory(DinosaurMove atker)

@@ -55,22 +55,18 @@ namespace DG.Tweening
                 { changeOf = VectorTweener.FastRotation };
 
         // Blendable rotations add the change since the last step, so they combine with other rotations.
-        public static Tweener DOBlendableRotateBy(this Transform t, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            Vector3 done = Vector3.zero;
-            return Vec(t, () => done, v =>
-            {
-                t.rotation = Quaternion.Euler(v) * Quaternion.Inverse(Quaternion.Euler(done)) * t.rotation;
-                done = v;
-            }, byValue, duration, Vector3.one);
-        }
+        public static Tweener DOBlendableRotateBy(this Transform t, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast) =>
+            BlendableRotate(t, () => t.rotation, q => t.rotation = q, byValue, duration);
 
-        public static Tweener DOBlendableLocalRotateBy(this Transform t, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOBlendableLocalRotateBy(this Transform t, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast) =>
+            BlendableRotate(t, () => t.localRotation, q => t.localRotation = q, byValue, duration);
+
+        static Tweener BlendableRotate(Transform t, System.Func<Quaternion> get, System.Action<Quaternion> set, Vector3 byValue, float duration)
         {
             Vector3 done = Vector3.zero;
             return Vec(t, () => done, v =>
             {
-                t.localRotation = Quaternion.Euler(v) * Quaternion.Inverse(Quaternion.Euler(done)) * t.localRotation;
+                set(Quaternion.Euler(v) * Quaternion.Inverse(Quaternion.Euler(done)) * get());
                 done = v;
             }, byValue, duration, Vector3.one);
         }
