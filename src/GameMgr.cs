@@ -186,8 +186,8 @@ public class GameMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the NPCs, places everyone and starts the HUD countdown; movement and the clock start
-    /// when the countdown ends.
+    /// Builds the NPCs, places everyone and starts the HUD countdown; movement, the clock, the play
+    /// music and the double-score button start when the countdown ends.
     /// </summary>
     private void StartRound()
     {
@@ -227,15 +227,10 @@ public class GameMgr : MonoBehaviour
     {
         for (int i = 0; i < dinosourList.Count; i++)
         {
-            DinosaurControllerBase ctrl = dinosourList[i];
-            ctrl.StartMove();
-            if (ctrl.isNpc)
-            {
-                // NPCs set off the way they face.
-                ctrl.direction = ctrl.transform.forward;
-                ctrl.dinosaurMove.SetMoveDirection(ctrl.direction);
-            }
+            dinosourList[i].StartMove();
         }
+        GameUIPanel.Instance.doubleScoreGo.SetActive(AdManager.Instance.IsEanble(AdType.DoubleScore));
+        AudioManager.Instance.PlayMusic(MusicName.Music_Play);
         leftGamePlayTime = maxGamePlayTime;
         gameState = GameState.Playing;
     }
@@ -298,7 +293,7 @@ public class GameMgr : MonoBehaviour
 
     /// <summary>
     /// Called by the results panel once it has read the round: removes the NPCs and coins, resets
-    /// the arena and the player, clears the round's ad bonuses and saves.
+    /// the arena and the player, clears the round's ad bonuses, saves and plays the menu music.
     /// </summary>
     public void ResetGame()
     {
@@ -322,6 +317,7 @@ public class GameMgr : MonoBehaviour
         PlayerData.Instance.SaveData();
         CameraFollow.Instance.StopFollow();
         CameraFollow.Instance.SetCamera(CameraType.MainPanel);
+        AudioManager.Instance.PlayMusic(MusicName.Music_Menu);
     }
 
     #endregion

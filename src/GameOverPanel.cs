@@ -120,7 +120,6 @@ public class GameOverPanel : BasePanel
 
     public void OnSpinClick()
     {
-        Hide();
         UIMgr.ShowPanel(PanelType.LotteryPanel, null);
         AudioManager.Instance.PlaySound(SoundName.Click);
     }

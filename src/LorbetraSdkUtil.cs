@@ -152,6 +152,11 @@ public class LorbetraSdkUtil : MonoBehaviour
         Debug.Log("OnAddInitCoint " + coinCount);
         // A failed parse sets addInitCoinCount to 0.
         int.TryParse(coinCount, out addInitCoinCount);
+        if (addInitCoinCount > 0)
+        {
+            PlayerData.Instance.GiveInitCoin(addInitCoinCount);
+            TopInfoPanel.Instance.RefreshCoin();
+        }
     }
 
     public void SetCoinGiftLitmit(string countStr)

@@ -213,13 +213,10 @@ public class LotteryPanel : BasePanel
         AudioManager.Instance.PlaySound(SoundName.Click);
         Hide();
         UIMgr.ShowPanel(PanelType.TopInfoPanel);
+        // From the results the wheel opened over them, so they are still showing as they were.
         if (isLocateMainUI)
         {
             UIMgr.ShowPanel(PanelType.MainMenuPanel);
-        }
-        else
-        {
-            UIMgr.ShowPanel(PanelType.GameOverPanel);
         }
         // Compared against the coin total when the panel was shown, so the player's display
         // updates only if the wheel paid out.

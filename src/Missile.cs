@@ -68,8 +68,8 @@ public class Missile : PropBase
         GamePSPool.Instance.PlayPS(psShield);
 
         // Cast distance is only 0.1, so this is essentially a sphere of radius 17 around the
-        // impact point on layers 12 and 1, with at most 20 hits read.
-        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.transform.forward, attackCheckRaycastHitArr, 0.1f, (1 << 12) | (1 << 1));
+        // impact point on layers 12 and 0, with at most 20 hits read.
+        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.transform.forward, attackCheckRaycastHitArr, 0.1f, (1 << 12) | (1 << 0));
         if (hitCount > 0)
         {
             for (int i = 0; i < hitCount; i++)

@@ -186,9 +186,17 @@ namespace Play
             return value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : c.gameObject.name;
         }
 
-        /// <summary>Calls the public method as its button would, with the words as arguments.</summary>
+        /// <summary>
+        /// Calls the public method as its button would, with the words as arguments; On[Name]BtnClick
+        /// is refused while its button btn[Name] is not interactable, as the screen would refuse it.
+        /// </summary>
         static void Click(Component target, string method, string[] args)
         {
+            var button = Regex.Match(method, "^On(.+)BtnClick$");
+            if (button.Success && target.GetType().GetField("btn" + button.Groups[1].Value, Members)?.GetValue(target) is Button b && !b.interactable)
+            {
+                throw new CommandError(method + ": btn" + button.Groups[1].Value + " is not interactable");
+            }
             var m = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x =>
                 x.Name == method && args.Length <= x.GetParameters().Length &&
                 args.Length >= x.GetParameters().Count(p => !p.IsOptional));

@@ -115,8 +115,8 @@ namespace Play
 
         /// <summary>
         /// One line for a member that lives in the panel: "off" when hidden, else its text, sprite,
-        /// slider value, fill, or "on" (with its angle when turned, as a wheel); a game script item
-        /// (a row, a card) lists its own members.
+        /// slider value, fill, or "on" (with its angle when turned, as a wheel, or "not interactable"
+        /// for a greyed-out button); a game script item (a row, a card) lists its own members.
         /// </summary>
         static void Member(string name, object value, Transform root, HashSet<Component> seen)
         {
@@ -157,7 +157,9 @@ namespace Play
                     var angle = go.transform.localEulerAngles.z;
                     Console.WriteLine(name + (Mathf.Abs(angle) > 0.01f ? $": on, angle {angle:0.#}" : ": on"));
                     break;
-                case Button _:
+                case Button button:
+                    Console.WriteLine(name + (button.interactable ? ": on" : ": on, not interactable"));
+                    break;
                 case RawImage _:
                     Console.WriteLine(name + ": on");
                     break;

@@ -95,25 +95,38 @@ public class ArenaAndMenuJobTests
     }
 
     [Fact]
-    public void Rivals_SevenNamedNpcsScoreByStreakScaleAndFireTheirProps()
+    public void Rivals_SevenNamedNpcsScoreByStreakScaleSteerInTheArenaFightAndFireTheirProps()
     {
         // Three wins in a row: every NPC is hard (multiplier 1) and gains 1 + 2 x 0.1 of its base score.
-        var output = WithSave("\"continueWin\":3").Run(Start + "wait 4\nshow\nwait 2\nshow\n", seed: 1);
-        var first = Dinos(PlayRun.After(output, "show"));
-        var later = Dinos(PlayRun.After(output, "show", 2));
+        // The player runs north out of the arena; shows at 4, 6, 20, 60 and 100 s of the round.
+        const string close = "click ContractPanel OnCloseBtnClick\n";
+        var output = WithSave("\"continueWin\":3").Run(Start + "wait 4\nshow\nwait 2\nshow\n" + close + "wait 14\nshow\n" + close +
+            "wait 40\nshow\n" + close + "wait 40\nshow\n", seed: 1);
+        var shows = Enumerable.Range(1, 5).Select(i => PlayRun.After(output, "show", i)).ToArray();
+        var rivals = shows.Select(s => Dinos(s).Where(d => d.Name != "Player").ToDictionary(d => d.Name)).ToArray();
 
-        var npcs = later.Where(d => d.Name != "Player").ToList();
-        Assert.Equal(7, npcs.Select(d => d.Name).Distinct().Count());
-        // Trees give 10: an NPC's is 12.
-        Assert.Contains(npcs, d => d.Score > 0);
-        Assert.All(npcs, d => Assert.Equal(0, d.Score % 12));
-        Assert.Contains(first, d => d.Name != "Player" && d.Prop != "None" && later.Single(l => l.Name == d.Name).Prop == "None");
+        Assert.Equal(7, rivals[0].Count);
+        // Trees, rocks and houses give 10, 25 and 50: an NPC's are 12, 30 and 60.
+        Assert.Contains(rivals[0].Values, d => d.Score > 0);
+        Assert.All(rivals[..2].SelectMany(r => r.Values), d => Assert.Equal(0, d.Score % 6));
+        // They steer round the rings all round: still near the centre, smashing for score...
+        foreach (var show in shows[3..])
+        {
+            var at = Regex.Matches(show, @"^  \d+\. (\S+) .*\| at (-?\d+),(-?\d+) \| scale", RegexOptions.Multiline);
+            Assert.Equal(7, at.Count);
+            Assert.All(at, m => Assert.True(Distance((int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)), (0, 0)) < 70, show));
+        }
+        Assert.All(rivals[2].Values, d => Assert.True(rivals[3][d.Name].Score > d.Score, shows[2] + shows[3]));
+        Assert.True(rivals[4].Values.Sum(d => d.Score) > rivals[3].Values.Sum(d => d.Score), shows[3] + shows[4]);
+        // ...and meeting each other: the smaller lose a share of their score.
+        Assert.Contains(rivals[3].Values, d => rivals[4][d.Name].Score < d.Score);
+        Assert.Contains(Enumerable.Range(0, 4), i => rivals[i].Values.Any(d => d.Prop != "None" && rivals[i + 1][d.Name].Prop == "None"));
     }
 
     [Fact]
     public void Hud_TopThreeOwnRankNameLabelsAndEdgePointers()
     {
-        var output = new PlayRun().Run(Start + "wait 4\nshow\nshow GameUIPanel\nwait 8\nshow\nshow GameUIPanel\n", seed: 2);
+        var output = new PlayRun().Run(Start + "wait 4\nshow\nshow GameUIPanel\nwait 8\nclick ContractPanel OnCloseBtnClick\nwait 12\nshow\nshow GameUIPanel\n", seed: 2);
         foreach (int n in new[] { 1, 2 })
         {
             var dinos = Dinos(PlayRun.After(output, "show", n));
@@ -137,8 +150,8 @@ public class ArenaAndMenuJobTests
             Assert.Contains(m.Groups[2].Value, names);
             Assert.Equal($"\"{int.Parse(m.Groups[1].Value) + 1}\"", Value(near, $"nameItems[{m.Groups[1].Value}].textRank"));
         });
-        // Later, off the arena: every rival has an edge pointer with its place, no labels, and one
-        // pointer leads to the nearest item box.
+        // Later, the player far north of the arena: every rival has an edge pointer with its place,
+        // no labels, and one pointer leads to the nearest item box.
         var far = PlayRun.After(output, "show GameUIPanel", 2);
         int self = You(PlayRun.After(output, "show", 2)).Rank - 1;
         foreach (int i in Enumerable.Range(0, 8).Where(i => i != self))
@@ -153,10 +166,13 @@ public class ArenaAndMenuJobTests
     public void DoubleScore_DoublesCoinsForItsTime_SkippedVideoTakesThemBack()
     {
         // Seed 1: the player smashes its way off the arena within the 15 s of double coins.
-        var commands = "ad skip\nset GameMgr maxGamePlayTime 20\n" + Start + "#double\nwait 0.5\nshow TopInfoPanel\nwait 13\nshow\nwait 2\nshow TopInfoPanel\nwait 6\nshow GameOverPanel\nshow\n";
+        var commands = "ad skip\nset GameMgr maxGamePlayTime 20\n" + Start + "show GameUIPanel\n#double\nwait 0.5\nshow GameUIPanel\nshow TopInfoPanel\nwait 13\nshow\nwait 2\nshow TopInfoPanel\nwait 6\nshow GameOverPanel\nshow\n";
         var output = new PlayRun().Run(commands.Replace("#double", "click GameUIPanel DoubleScoreClick"), seed: 1);
         var plain = new PlayRun().Run(commands, seed: 1);
 
+        // Its button shows at play and hides once clicked; the top bar shows the x2 mark.
+        Assert.Equal("on", Value(PlayRun.After(output, "show GameUIPanel"), "doubleScoreGo"));
+        Assert.Equal("off", Value(PlayRun.After(output, "show GameUIPanel", 2), "doubleScoreGo"));
         Assert.Equal("on", Value(PlayRun.After(output, "show TopInfoPanel"), "doubleScoreGO"));
         int coins = int.Parse(Regex.Match(PlayRun.After(output, "show"), @"coins (\d+) \| at").Groups[1].Value);
         int plainCoins = int.Parse(Regex.Match(PlayRun.After(plain, "show"), @"coins (\d+) \| at").Groups[1].Value);
@@ -173,8 +189,10 @@ public class ArenaAndMenuJobTests
     public void Results_RanksBonusesBadgeDoubleRewardAndContinueBankTheRound()
     {
         var run = new PlayRun();
-        var output = run.Run("set GameMgr maxGamePlayTime 20\n" + Start + "wait 19.5\nshow\nwait 1\nshow GameOverPanel\nwait 1.5\nshow GameOverPanel\n" +
-            "wait 2\nshow GameOverPanel\nclick GameOverPanel OnDoubleClickAward\nwait 1\nshow GameOverPanel\nclick GameOverPanel OnHideBtnClick\nwait 1\nshow\nshow TopInfoPanel\n", seed: 1);
+        var output = run.Run("set GameMgr maxGamePlayTime 20\n" + Start + "wait 19.85\nshow\nwait 1\nshow GameOverPanel\nwait 1.5\nshow GameOverPanel\n" +
+            "wait 2\nshow GameOverPanel\nclick GameOverPanel OnDoubleClickAward\nwait 1\nshow GameOverPanel\n" +
+            "click GameOverPanel OnSpinClick\nwait 0.5\nshow\nclick LotteryPanel CloseClick\nwait 0.5\nshow GameOverPanel\n" +
+            "click GameOverPanel OnHideBtnClick\nwait 1\nshow\nshow TopInfoPanel\n", seed: 1);
         var end = Dinos(PlayRun.After(output, "show"));
         var you = end.Single(d => d.Name == "Player");
         int roundCoins = int.Parse(Regex.Match(PlayRun.After(output, "show"), @"coins (\d+) \| at").Groups[1].Value);
@@ -203,14 +221,19 @@ public class ArenaAndMenuJobTests
         var doubled = PlayRun.After(output, "show GameOverPanel", 4);
         Assert.Equal($"\"{2 * banked}\"", Value(doubled, "coinTxt"));
         Assert.Equal("on", Value(doubled, "continueBigBtnGO"));
+        // The wheel opens over the results; closing it returns to them as they were.
+        Assert.StartsWith("panels: GameOverPanel, LotteryPanel\n", PlayRun.After(output, "show", 2));
+        Assert.Equal(doubled, PlayRun.After(output, "show GameOverPanel", 5));
         // Continue: back on the menu, the top bar showing the banked totals.
-        Assert.StartsWith("panels: TopInfoPanel, MainMenuPanel\n", PlayRun.After(output, "show", 2));
+        Assert.StartsWith("panels: TopInfoPanel, MainMenuPanel\n", PlayRun.After(output, "show", 3));
+        Assert.Contains("music: Music_Menu |", PlayRun.After(output, "show", 3));
         var top = PlayRun.After(output, "show TopInfoPanel");
         Assert.Equal($"\"{2 * banked}\"", Value(top, "textCoin"));
         Assert.Equal($"\"{you.Score}\"", Value(top, "textScore"));
         var saved = File.ReadAllText(Path.Combine(run.SaveDir, "GameData.json"));
         Assert.Contains($"\"coin\":{2 * banked},", saved);
         Assert.Contains($"\"highScore\":{you.Score},", saved);
+        Assert.Contains("\"play\":1,", saved);
         Assert.Contains(you.Rank == 1 ? "\"continueWin\":1,\"continueFail\":0" : "\"continueWin\":0,\"continueFail\":1", saved);
     }
 
@@ -238,11 +261,19 @@ public class ArenaAndMenuJobTests
         Assert.Equal(new[] { "off", "on", "off" }, Enumerable.Range(0, 3).Select(i => Value(picked, $"tips[{i}]")));
         Assert.Equal("\"Buy 1500\"", Value(picked, "textBtnBuy"));
         Assert.Equal("\"2000/1500\"", Value(picked, "textUnLockProgress"));
+        Assert.Equal("on", Value(picked, "btnBuy"));
 
         var bought = PlayRun.After(output, "show");
         Assert.Contains("NewDinosaurPanel", bought);
         Assert.Contains("| coins 500 |", bought);
         Assert.Contains("| dinosaur 2 Triceratops | unlocked 1,2 |", bought);
+
+        // With no coins the buy button is greyed out, and its click is refused.
+        var poor = new PlayRun().Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\nclick DinosaurItem:2 OnItemClick\nwait 0.5\nshow DinosaurPanel\n" +
+            "click DinosaurPanel OnBuyBtnClick\nwait 0.5\nshow\n", seed: 1);
+        Assert.Equal("on, not interactable", Value(PlayRun.After(poor, "show DinosaurPanel"), "btnBuy"));
+        Assert.StartsWith("! OnBuyBtnClick: btnBuy is not interactable", PlayRun.After(poor, "click DinosaurPanel OnBuyBtnClick"));
+        Assert.Contains("| coins 0 | best 0 | multiplier x1 | dinosaur 1 Little Rex | unlocked 1 |", PlayRun.After(poor, "show"));
     }
 
     [Fact]

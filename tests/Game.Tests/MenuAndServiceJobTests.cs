@@ -111,16 +111,18 @@ public class MenuAndServiceJobTests
     [Fact]
     public void Ads_route_through_the_sdk_callbacks_and_native_messages_set_their_values()
     {
-        string output = new PlayRun().Run("""
+        var play = new PlayRun();
+        string output = play.Run("""
+            click LorbetraSdkUtil OnAddInitCoint 300
             wait 3
             ad skip
             click MainMenuPanel CoinGiftBtnClick
             wait 1
             show
+            show TopInfoPanel
             ad watch
             click LorbetraSdkUtil SetCoinGiftLitmit 1
             click LorbetraSdkUtil SetTryDinosaurLitmit 4
-            click LorbetraSdkUtil OnAddInitCoint 300
             click MainMenuPanel CoinGiftBtnClick
             wait 1
             show
@@ -132,12 +134,18 @@ public class MenuAndServiceJobTests
         string skipped = PlayRun.After(output, "wait 1");
         Assert.Contains("[Log] CoinGiftCallback False", skipped);
         Assert.DoesNotContain("success", skipped);
-        Assert.Contains("| coins 0 |", PlayRun.After(output, "show"));
+        // The init coins arrive during start-up and reach the player and the top bar.
+        Assert.Contains("| coins 300 |", PlayRun.After(output, "show"));
+        Assert.Contains("textCoin: \"300\"", PlayRun.After(output, "show TopInfoPanel"));
         Assert.Contains("[Analytics] RewardVideoAD {CoinGift=success}", PlayRun.After(output, "wait 1", 2));
         string after = PlayRun.After(output, "show", 2);
-        Assert.Contains("| coins 500 |", after);
+        Assert.Contains("| coins 800 |", after);
         Assert.Contains("app: init coin 300 | coin gift limit 1 | try limit 4", after);
         Assert.Contains("coinGiftBtnGO: off", PlayRun.After(output, "show MainMenuPanel"));
+        // Once per save: kept over a restart, a second message adds nothing.
+        string again = play.Run("click LorbetraSdkUtil OnAddInitCoint 300\nwait 3\nshow\n");
+        Assert.Contains("[Log] allready GiveInitCoin", again);
+        Assert.Contains("| coins 800 |", PlayRun.After(again, "show"));
     }
 }
 

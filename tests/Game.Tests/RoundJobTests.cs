@@ -43,7 +43,7 @@ public class RoundJobTests
         int coins = Number(saved, @"coins (\d+) \|"), best = Number(saved, @"best (\d+)"), multiplier = Number(saved, @"multiplier x(\d+)");
         Assert.True(coins > 0 && best > 0, saved);
 
-        var output = play.Run("show\nshow LoadingPanel\nwait 0.5\nshow LoadingPanel\nwait 0.6\nshow\nshow TopInfoPanel\n");
+        var output = play.Run("show\nshow LoadingPanel\nwait 0.5\nshow LoadingPanel\nwait 0.6\nshow\nshow TopInfoPanel\nshow ShowTipsBar\n");
         Assert.Contains("LoadingPanel", PlayRun.After(output, "show"));
         Assert.Contains("music: none | ads not ready", PlayRun.After(output, "show"));
         Assert.Equal("\"80%\"", Value(PlayRun.After(output, "show LoadingPanel"), "textProgress"));
@@ -55,6 +55,8 @@ public class RoundJobTests
         Assert.Equal($"\"{coins}\"", Value(top, "textCoin"));
         Assert.Equal($"\"{best}\"", Value(top, "textScore"));
         Assert.Equal($"\"X{multiplier}\"", Value(top, "textScoreScale"));
+        // The tip bubble waits for a held tips button.
+        Assert.Equal("off", Value(PlayRun.After(output, "show ShowTipsBar"), "noteTipsGO"));
     }
 
     [Fact]
@@ -106,7 +108,7 @@ public class RoundJobTests
     public void PlayRound_CountdownThenAllMove_DragSteers_ClockWarnsAndEnds()
     {
         var output = new PlayRun().Run(Start + "wait 4.6\nshow GameUIPanel\nwait 1\nshow GameUIPanel\nwait 1\nshow GameUIPanel\nwait 1.05\nshow\n" +
-            "drag 300 0\nwait 2\nshow\nwait 58.4\nshow GameUIPanel\nwait 30\nshow GameUIPanel\nwait 31\nshow\n");
+            "drag 300 0\nwait 2\nshow\nwait 8\nshow\nwait 50.4\nshow GameUIPanel\nwait 30\nshow GameUIPanel\nwait 31\nshow\n");
 
         for (int i = 0; i < 3; i++)
         {
@@ -119,10 +121,12 @@ public class RoundJobTests
         var begin = PlayRun.After(output, "show");
         var later = PlayRun.After(output, "show", 2);
         Assert.Contains("round: 119.9 s left", begin);
+        Assert.Contains("music: Music_Play |", begin);
         Assert.Contains("round: 117.9 s left", later);
-        var (from, to) = (Dinos(begin), Dinos(later));
+        var (from, to, moved) = (Dinos(begin), Dinos(later), Dinos(PlayRun.After(output, "show", 3)));
         Assert.Equal(8, from.Count);
-        Assert.All(from, d => Assert.NotEqual((d.Value.X, d.Value.Z), (to[d.Key].X, to[d.Key].Z)));
+        // A rival that starts beside a house stands to smash it first.
+        Assert.All(from, d => Assert.NotEqual((d.Value.X, d.Value.Z), (moved[d.Key].X, moved[d.Key].Z)));
         // Heading north at the start, the player turns east with the drag.
         Assert.True(to["Player"].X - from["Player"].X > 10 && Math.Abs(to["Player"].Z - from["Player"].Z) < 3, begin + later);
 
@@ -130,17 +134,18 @@ public class RoundJobTests
         Assert.Equal(("on", "off"), (Value(warn59, "tips[2]"), Value(warn59, "tips[1]")));
         var warn29 = PlayRun.After(output, "show GameUIPanel", 5);
         Assert.Equal(("off", "on"), (Value(warn29, "tips[2]"), Value(warn29, "tips[1]")));
-        var end = PlayRun.After(output, "show", 3);
+        var end = PlayRun.After(output, "show", 4);
         Assert.StartsWith("panels: TopInfoPanel, GameOverPanel\n", end);
         Assert.DoesNotContain("round:", end);
     }
 
     [Fact]
-    public void SmashObstacles_ScoreAndCountsRise_ObstaclesComeBack()
+    public void SmashObstacles_ScoreAndCountsRise()
     {
-        // The player runs north through the rings and out of the arena, as do the rivals south-west.
-        var output = new PlayRun().Run(Start + "wait 7.6\nshow\nwait 8\nshow\nwait 32\nshow\n");
-        string before = PlayRun.After(output, "show"), smashed = PlayRun.After(output, "show", 2), after = PlayRun.After(output, "show", 3);
+        // The player runs north through the rings and out of the arena; the obstacles' coming back
+        // is a rule test, as the rivals keep smashing.
+        var output = new PlayRun().Run(Start + "wait 7.6\nshow\nwait 8\nshow\n");
+        string before = PlayRun.After(output, "show"), smashed = PlayRun.After(output, "show", 2);
         int total = Number(before, @"of (\d+) standing");
         Assert.Equal(total, Number(before, @"obstacles: (\d+) of"));
         Assert.Equal(0, Number(before, @"destroyed (\d+)"));
@@ -150,29 +155,30 @@ public class RoundJobTests
         // A tree gives 10; more means rocks or houses, tougher than the attack, fell to attack hits.
         Assert.True(score > 10 * destroyed, smashed);
         Assert.True(Number(smashed, @"obstacles: (\d+) of") <= total - destroyed, smashed);
-
-        Assert.Equal(total, Number(after, @"obstacles: (\d+) of"));
-        Assert.Equal(destroyed, Number(after, @"destroyed (\d+)"));
     }
 
     [Fact]
-    public void Grow_LevelAndScaleFollowTheTable_UpToMaxLevel()
+    public void Grow_LevelAndScaleFollowTheTableAsScoreRises()
     {
         int[] minScore = { 0, 100, 250, 450, 700, 1000, 1400, 1900, 2500, 3200 };
         double[] scale = { 1, 1.2, 1.4, 1.6, 1.8, 2, 2.3, 2.6, 3, 3.4 };
-        const int maxLevel = 7; // Little Rex
-        const string square = "drag 0 -300\nwait 5\ndrag -300 0\nwait 5\ndrag 0 300\nwait 5\ndrag 300 0\nwait 5\nshow\n";
-        var output = new PlayRun().Run(Start + "wait 10\ntap 540 1300\nwait 2.5\ndrag 300 0\nwait 2.5\n" + square + square + square);
+        // A Star Giant (attack 30, max level 10) laps the rings as a dodecagon, 24 s a lap; the cap
+        // at the dinosaur's max level is a rule test.
+        var play = new PlayRun();
+        File.WriteAllText(Path.Combine(play.SaveDir, "GameData.json"), "{\"playerInfo\":{\"dinasourId\":12,\"unLockDinasours\":[1,12]}}");
+        var lap = string.Concat(Enumerable.Range(0, 12).Select(k =>
+            $"drag {(int)Math.Round(300 * Math.Cos(k * Math.PI / 6))} {(int)Math.Round(-300 * Math.Sin(k * Math.PI / 6))}\nwait 2\n"));
+        var output = play.Run(Start + "wait 8\n" + string.Concat(Enumerable.Repeat(lap + "click ContractPanel OnCloseBtnClick\nshow\n", 4)), seed: 5);
 
-        int score = 0;
-        for (int i = 1; i <= 3; i++)
+        var levels = new List<int>();
+        for (int i = 1; i <= 4; i++)
         {
             var player = Dinos(PlayRun.After(output, "show", i))["Player"];
-            score = player.Score;
-            int level = Math.Min(maxLevel, minScore.Count(s => s <= score));
+            int level = minScore.Count(s => s <= player.Score);
             Assert.Equal((level, scale[level - 1]), (player.Level, player.Scale));
+            levels.Add(level);
         }
-        Assert.True(score >= minScore[maxLevel], output);
+        Assert.True(levels.Distinct().Count() >= 3 && levels.Max() >= 4, output);
     }
 
     [Fact]
@@ -195,26 +201,27 @@ public class RoundJobTests
     [Fact]
     public void Fights_LoserLosesShare_FirstLossOpensContract_VideoEnlarges_BiggerWins()
     {
-        // Seed 9: the player meets Noah at equal size and score (both lose), then steers into Ivan.
-        var output = new PlayRun().Run(Start + "wait 9.8\nshow\nwait 1\nshow\nwait 1\nshow\nclick ContractPanel OnWatchVideo\nwait 0.1\nshow\n" +
-            "drag 144 -264\nwait 1.3\nshow\nwait 0.4\nshow\n", seed: 9);
+        // Seed 2: running north, the player (20) meets Zoe just as her house falls (50); then, bigger
+        // after the video, it catches her again.
+        var output = new PlayRun().Run(Start + "wait 12.1\nshow\nwait 0.5\nshow\nwait 1\nshow\nclick ContractPanel OnWatchVideo\nwait 0.1\nshow\n" +
+            "wait 3.75\nshow\nwait 0.25\nshow\n", seed: 2);
         var shows = Enumerable.Range(1, 6).Select(i => PlayRun.After(output, "show", i)).ToArray();
         var d = shows.Select(Dinos).ToArray();
 
         Assert.DoesNotContain("ContractPanel", shows[0]);
-        Assert.Equal((10, 10), (d[0]["Player"].Score, d[0]["Noah"].Score));
+        Assert.Equal((20, 0), (d[0]["Player"].Score, d[0]["Zoe"].Score));
+        // Same size, so the higher score wins: 15% of the player's 20.
         Assert.Contains("ContractPanel", shows[1]);
         // Still touching while the contract panel pauses the round, they do not fight again.
-        Assert.All(d[1..3], s => Assert.Equal((9, 9), (s["Player"].Score, s["Noah"].Score)));
+        Assert.All(d[1..3], s => Assert.Equal((17, 53), (s["Player"].Score, s["Zoe"].Score)));
         Assert.Equal(Regex.Match(shows[1], @"round: [\d.]+").Value, Regex.Match(shows[2], @"round: [\d.]+").Value);
 
         Assert.DoesNotContain("ContractPanel", shows[3]);
         Assert.Equal(1.5, d[3]["Player"].Scale);
 
-        // Now bigger, the player takes a share of Ivan's score; Ivan loses it and is thrown back
-        // east against its south-west run.
-        Assert.Equal((9, 10), (d[4]["Player"].Score, d[4]["Ivan"].Score));
-        Assert.Equal((10, 9), (d[5]["Player"].Score, d[5]["Ivan"].Score));
-        Assert.True(d[5]["Ivan"].X > d[4]["Ivan"].X, shows[4] + shows[5]);
+        // Now bigger, the player takes 15% of Zoe's 63; she loses it and is thrown on north.
+        Assert.Equal((17, 63), (d[4]["Player"].Score, d[4]["Zoe"].Score));
+        Assert.Equal((26, 54), (d[5]["Player"].Score, d[5]["Zoe"].Score));
+        Assert.True(d[5]["Zoe"].Z - d[4]["Zoe"].Z > 3, shows[4] + shows[5]);
     }
 }

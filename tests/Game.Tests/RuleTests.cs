@@ -24,7 +24,7 @@ public class RuleTests
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     /// <summary>
-    /// Saved data, the effect pool, the tip and coin pop-ups, and no dinosaurs but a fresh player.
+    /// Saved data, the effect pools, the tip and coin pop-ups, and no dinosaurs but a fresh player.
     /// </summary>
     static CharacterMgr Scene(int playerDinosaur = 1)
     {
@@ -34,7 +34,9 @@ public class RuleTests
         }
         if (!PoolManager.Pools.ContainsKey("GamePSPool"))
         {
-            new GameObject("GamePSPool").AddComponent<SpawnPool>();
+            var pool = new GameObject("GamePSPool");
+            pool.AddComponent<SpawnPool>();
+            pool.AddComponent<GamePSPool>().Init();
         }
         if (GameMgr.Instance == null)
         {
@@ -143,6 +145,82 @@ public class RuleTests
         Assert.Equal((11, 0), (a.ScoreCount, b.ScoreCount));
         Assert.Equal(Vector3.zero, a.dinosaurMove.rigidbody.velocity);
         Assert.NotEqual(Vector3.zero, b.dinosaurMove.rigidbody.velocity);
+    }
+
+    [Fact]
+    public void RivalsGoForTheNearestObstacleFleeBiggerChaseSmallerAndKeepNearHome()
+    {
+        Scene();
+        var home = MonoSingletonBase<InitialPointMgr>.Instance;
+        if (home.transform.childCount == 0)
+        {
+            new GameObject("Point0").transform.SetParent(home.transform); // at the centre
+        }
+        home.Init();
+        var tree = Load<PlanetObjBase>("Scene/Tree");
+        var rock = Load<PlanetObjBase>("Scene/Rock");
+        (tree.transform.position, rock.transform.position) = (new Vector3(8, 0, 0), new Vector3(-20, 0, 0));
+        var npc = Dinosaur(1, true, NPCDifficultyType.Middle);
+        npc.StartMove();
+        void Heads(Vector3 expected, Vector3 at)
+        {
+            npc.transform.position = at;
+            var direction = (Vector3)Call(npc, "ChooseDirection");
+            Assert.True(Vector3.Distance(expected, direction) < 0.01f, $"from {at}: {direction}, not {expected}");
+        }
+
+        Heads(Vector3.right, Vector3.zero);
+        // A bigger dinosaur within 7 x scale behind: away from it; once the rival is the bigger, at it.
+        var other = Dinosaur(1);
+        other.BaseScoreCount = 250;
+        other.transform.position = new Vector3(0, 0, -5);
+        other.StartMove();
+        Heads(Vector3.forward, Vector3.zero);
+        npc.BaseScoreCount = 450;
+        Heads(-Vector3.forward, Vector3.zero);
+        npc.infoData.difficultyType = NPCDifficultyType.Easy;
+        Heads(Vector3.right, Vector3.zero);
+        // Standing at an obstacle it smashes; strayed over 30 from its spawn point, or with nothing
+        // in reach, it heads back.
+        npc.dinosaurMove.isAttackObj = true;
+        Heads(Vector3.zero, Vector3.zero);
+        npc.dinosaurMove.isAttackObj = false;
+        tree.transform.position = new Vector3(42, 0, 0);
+        Heads(-Vector3.right, new Vector3(40, 0, 0));
+        tree.gameObject.SetActive(false);
+        rock.gameObject.SetActive(false);
+        Heads(-Vector3.right, new Vector3(20, 0, 0));
+        Object.Destroy(tree.gameObject);
+        Object.Destroy(rock.gameObject);
+    }
+
+    [Fact]
+    public void AMissileBlastTakesHitPointsAndASmashedObstacleComesBackWhole()
+    {
+        var player = Scene();
+        player.transform.position = new Vector3(0, 0, -40);
+        MonoSingletonBase<DropManager>.Instance.Init();
+        var house = Load<PlanetObjBase>("Scene/House");   // 60 hit points
+        var far = Load<PlanetObjBase>("Scene/House");
+        (house.transform.position, far.transform.position) = (new Vector3(10, 0, 0), new Vector3(30, 0, 0));
+        var missile = PoolManager.Pools["GamePSPool"].Spawn("Missile").GetComponent<Missile>();
+        missile.transform.position = Vector3.zero;
+        missile.gameObject.SetActive(true);
+        missile.Setup(player);
+        Host.Run(4);
+        Assert.Equal((60 - 50, 1), (house.curHp, house.hitTimes)); // a missile's attack is 50
+        Assert.False(far.isInit);
+
+        // Smashed: its score, then back after the row's reborn time (30 s) with full hit points.
+        house.BeDestory(player.dinosaurMove);
+        Assert.Equal((false, 50, 1), (house.gameObject.activeSelf, player.ScoreCount, player.DestroyCount));
+        Host.Run(29);
+        Assert.False(house.gameObject.activeSelf);
+        Host.Run(1.5f);
+        Assert.Equal((true, 60), (house.gameObject.activeSelf, house.curHp));
+        MonoSingletonBase<DropManager>.Instance.RecycleAllCoin();
+        Object.Destroy(house.gameObject);
+        Object.Destroy(far.gameObject);
     }
 
     [Fact]
