@@ -17,13 +17,6 @@ public class ArenaAndMenuJobTests
 
     record Dino(int Rank, string Name, int Score, string Prop);
 
-    static PlayRun WithSave(string playerInfo)
-    {
-        var run = new PlayRun();
-        File.WriteAllText(Path.Combine(run.SaveDir, "GameData.json"), "{\"playerInfo\":{" + playerInfo + "}}");
-        return run;
-    }
-
     /// <summary>The dinosaur lines of a `show` in a round, best first.</summary>
     static List<Dino> Dinos(string show)
     {
@@ -72,7 +65,7 @@ public class ArenaAndMenuJobTests
     public void TanksAndHelicopters_AfterEnoughPlaysTankPatrolsStopsToFireAndBulletsCostScore()
     {
         // One play so far: the tank (one play, 20 s) comes out, the helicopter (two plays) does not.
-        var run = WithSave("\"play\":1");
+        var run = PlayRun.WithSave("\"play\":1");
         var output = run.Run(Start + "drag 0 -300\nwait 1.5\n" + string.Concat(Enumerable.Repeat(Pace, 5)) + "show\n" +
             string.Concat(Enumerable.Repeat(Pace, 3)) + "show\n" + Pace + "show\n" + Pace + Pace + "show\n" +
             "click ContractPanel OnCloseBtnClick\n" + Pace + "show\n" + Pace + Pace + "wait 1\nshow\n", seed: 1);
@@ -100,7 +93,7 @@ public class ArenaAndMenuJobTests
         // Three wins in a row: every NPC is hard (multiplier 1) and gains 1 + 2 x 0.1 of its base score.
         // The player runs north out of the arena; shows at 4, 6, 20, 60 and 100 s of the round.
         const string close = "click ContractPanel OnCloseBtnClick\n";
-        var output = WithSave("\"continueWin\":3").Run(Start + "wait 4\nshow\nwait 2\nshow\n" + close + "wait 14\nshow\n" + close +
+        var output = PlayRun.WithSave("\"continueWin\":3").Run(Start + "wait 4\nshow\nwait 2\nshow\n" + close + "wait 14\nshow\n" + close +
             "wait 40\nshow\n" + close + "wait 40\nshow\n", seed: 1);
         var shows = Enumerable.Range(1, 5).Select(i => PlayRun.After(output, "show", i)).ToArray();
         var rivals = shows.Select(s => Dinos(s).Where(d => d.Name != "Player").ToDictionary(d => d.Name)).ToArray();
@@ -240,7 +233,7 @@ public class ArenaAndMenuJobTests
     [Fact]
     public void DinosaurSelect_ItemsShowPriceMissionAndDots_TipsCompare_BuyWithCoins()
     {
-        var output = WithSave("\"coin\":2000,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\nshow DinosaurPanel\n" +
+        var output = PlayRun.WithSave("\"coin\":2000,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\nshow DinosaurPanel\n" +
             "click DinosaurItem:2 OnItemClick\nwait 0.5\nshow DinosaurPanel\nclick DinosaurPanel OnBuyBtnClick\nwait 0.5\nshow\n", seed: 1);
 
         var list = PlayRun.After(output, "show DinosaurPanel");
@@ -280,7 +273,7 @@ public class ArenaAndMenuJobTests
     public void NewDinosaur_CoinVideoAddsCoins_ContinueSetsMultiplierToUnlockCount()
     {
         // Five rounds played: the Stegosaurus mission is met and unlocked from its item.
-        var output = WithSave("\"coin\":100,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\n" +
+        var output = PlayRun.WithSave("\"coin\":100,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\n" +
             "click DinosaurItem:3 OnItemClick\nclick DinosaurPanel OnUnLockBtnClick\nwait 0.5\nshow NewDinosaurPanel\n" +
             "click NewDinosaurPanel CoinRewardClick\nwait 0.6\nshow\nshow NewDinosaurPanel\nclick NewDinosaurPanel OnContinueClick\n" +
             "show DinosaurPanel\nwait 1.5\nshow\nshow TopInfoPanel\n", seed: 1);

@@ -11,6 +11,14 @@ public sealed class PlayRun
 {
     public string SaveDir { get; } = Directory.CreateTempSubdirectory("play-save-").FullName;
 
+    /// <summary>A run whose save already holds these saved player fields (JSON members).</summary>
+    public static PlayRun WithSave(string playerInfo)
+    {
+        var run = new PlayRun();
+        File.WriteAllText(Path.Combine(run.SaveDir, "GameData.json"), "{\"playerInfo\":{" + playerInfo + "}}");
+        return run;
+    }
+
     public string Run(string commands, int seed = 1)
     {
         var start = new ProcessStartInfo("dotnet")

@@ -164,8 +164,7 @@ public class RoundJobTests
         double[] scale = { 1, 1.2, 1.4, 1.6, 1.8, 2, 2.3, 2.6, 3, 3.4 };
         // A Star Giant (attack 30, max level 10) laps the rings as a dodecagon, 24 s a lap; the cap
         // at the dinosaur's max level is a rule test.
-        var play = new PlayRun();
-        File.WriteAllText(Path.Combine(play.SaveDir, "GameData.json"), "{\"playerInfo\":{\"dinasourId\":12,\"unLockDinasours\":[1,12]}}");
+        var play = PlayRun.WithSave("\"dinasourId\":12,\"unLockDinasours\":[1,12]");
         var lap = string.Concat(Enumerable.Range(0, 12).Select(k =>
             $"drag {(int)Math.Round(300 * Math.Cos(k * Math.PI / 6))} {(int)Math.Round(-300 * Math.Sin(k * Math.PI / 6))}\nwait 2\n"));
         var output = play.Run(Start + "wait 8\n" + string.Concat(Enumerable.Repeat(lap + "click ContractPanel OnCloseBtnClick\nshow\n", 4)), seed: 5);
