@@ -22,7 +22,7 @@ public class AINameData : ICSVData<AINameData> {
 
     public string GetENName(int Id)
     {
-        return GetProperty("es", Id);
+        return GetProperty("en", Id);
     }
 
     /// <summary>

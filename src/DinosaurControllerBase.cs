@@ -51,10 +51,9 @@ public class DinosaurControllerBase : MonoBehaviour {
         get => _des_scoreCount;
         set {
             _des_scoreCount = value;
-            // Stored score never drops below 0, but listeners get the raw value, which can be
-            // negative.
+            // Stored score never drops below 0, and listeners get the stored value.
             _des_scoreCount = _des_scoreCount < 0 ? 0 : _des_scoreCount;
-            ScoreChangeAction?.Invoke(value);
+            ScoreChangeAction?.Invoke(_des_scoreCount);
         }
     }
 

@@ -108,8 +108,8 @@ public class DinosaurMove : MonoBehaviour
 	public void AddAttack(int attack)
 	{
 		// Replaces rather than accumulates: a second call overwrites the earlier lottery attack
-		// bonus, and the level attack is dropped until the next SetLevel.
-		this.attack = SingletonBase<SelfAnimalData>.Instance.GetAttack(id) + attack;
+		// bonus, and the level attack is kept, as SetLevel builds it.
+		this.attack = SingletonBase<SelfAnimalData>.Instance.GetAttack(id) + SingletonBase<DinosaurLevelData>.Instance.GetAttack(level) + attack;
         addattackByLottery = attack;
     }
     //添加体型

@@ -123,10 +123,10 @@ public class DinosaurPanel : BasePanel
 
         // Stops the previous repeat timer so fast clicking does not stack loops.
         TimerMgr.StopTimer(repeatTime);
-        // Every 2.2 s the highlights replay. delay is captured and keeps growing across repeats,
-        // so later passes start further apart.
+        // Every 2.2 s the highlights replay, each pass staggered from 0 as the first.
         repeatTime = TimerMgr.StartRepeatTimer(2.2f, 2.2f, int.MaxValue, () =>
         {
+            delay = 0;
             for (int i = 0; i < isShowTips.Count; i++)
             {
                 if (isShowTips[i])

@@ -47,6 +47,7 @@ public class DirectionInput : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     {
         isTouching = true;
         touchBeginPos = data.position;
+        direction = Vector3.zero;
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -33,7 +33,8 @@ public class GamePSPool : MonoBehaviour {
     /// <summary>
     /// Returns null for an empty name or an unknown pool entry. The effect stays inactive until
     /// LateUpdateFrame sees its delay elapse, so a delay of 0 shows it on the next LateUpdateFrame.
-    /// The counters are reset so a reused param starts fresh.
+    /// The counters are reset so a reused param starts fresh; one already shown or recycled
+    /// (delayTime -1) is shown again with no delay.
     /// </summary>
     public ParticleSystem PlayPS(GamePSParam psParam)
     {
@@ -61,6 +62,10 @@ public class GamePSPool : MonoBehaviour {
         }
         psParam.recycleCountTime = 0;
         psParam.delayCountTime = 0;
+        if (psParam.delayTime < 0)
+        {
+            psParam.delayTime = 0;
+        }
 
         PSList.Add(psParam);
         return psParam.ps;
@@ -70,6 +75,8 @@ public class GamePSPool : MonoBehaviour {
     {
         if (psParam == null || psParam.psTrans == null)
         {
+            // An effect destroyed with its psParent can't go back to the pool, but leaves the list.
+            PSList.Remove(psParam);
             return;
         }
         // Returns the effect to the pool under this object's transform.

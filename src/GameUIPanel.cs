@@ -231,12 +231,13 @@ public class GameUIPanel : BasePanel
 
     public void PlayTimeChange(float playTime)
     {
-         // Seconds left, floored; the tips fire when 29 and 59 s remain. The event can arrive
-         // several times in the same second, so a tween may start more than once.
+         // Seconds left, floored; the tips fire when 29 and 59 s remain. The event arrives every
+         // frame, so a tip already showing starts no more tweens.
          int time = Mathf.FloorToInt(GameMgr.Instance.maxGamePlayTime - playTime);
         switch (time)
         {
             case 29:
+                if (tips[1].activeSelf) break;
                 tips[1].SetActive(true);
                 // From() slides in from x -2000; the second tween slides back out after 3 s, and
                 // the completion resets the position for reuse.
@@ -248,6 +249,7 @@ public class GameUIPanel : BasePanel
                });
                 break;
             case 59:
+                if (tips[2].activeSelf) break;
                 tips[2].SetActive(true);
                 tips[2].transform.DOLocalMoveX(-2000, 0.6f).From();
                 tips[2].transform.DOLocalMoveX(-2000, 0.6f).SetDelay(3).OnComplete(() =>
@@ -352,9 +354,7 @@ public class GameUIPanel : BasePanel
                 ItemItem temp = itemItems[i];
                 itemItems.Remove(itemItems[i]);
                 itemItems.Add(temp);
-                // Uses the neighbour's world x as a local x, which only matches while the two
-                // spaces agree.
-                temp.transform.localPosition = new Vector3(itemItems[itemItems.Count - 2].transform.position.x + 320, 0, 0);
+                temp.transform.localPosition = new Vector3(itemItems[itemItems.Count - 2].transform.localPosition.x + 320, 0, 0);
             }
 
             if (curRollTime >= 0.9f && itemItems[i].propType == characterMgr.dinosaurProp.curPropType && Mathf.Abs(itemItems[i].transform.localPosition.x) < 40)

@@ -61,11 +61,12 @@ public class LorbetraSdkUtil : MonoBehaviour
             {
                 callback(result == "0");
                 // Cleared after one use so a repeated message for the same placement does not fire
-                // again. Success statistics are reported only when a callback actually ran.
+                // again. Success statistics are reported only when a callback ran with success.
                 callbackMap[adPostionName] = null;
 
                 //广告成功
-                AdManager.Instance.AdSuccessStatistics(adPostionName);
+                if (result == "0")
+                    AdManager.Instance.AdSuccessStatistics(adPostionName);
             }
         }
     }

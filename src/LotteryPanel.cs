@@ -99,7 +99,7 @@ public class LotteryPanel : BasePanel
 
         float zangle = endangle - 2520f;
 
-        lottery.transform.DORotate(Vector3.forward * zangle, 8, RotateMode.Fast).SetEase(Ease.InOutCirc).OnComplete(() =>
+        lottery.transform.DORotate(Vector3.forward * zangle, 8, RotateMode.FastBeyond360).SetEase(Ease.InOutCirc).OnComplete(() =>
         {
             onSpinComplete(targetIndex);
             ShowButtons(false, false, true);

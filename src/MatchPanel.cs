@@ -13,6 +13,7 @@ public class MatchPanel : BasePanel
     public readonly int dotCount = 6;
 
     long timer;
+    List<long> turnTimers = new List<long>();
     public override void Init()
 	{
         base.Init();
@@ -50,10 +51,10 @@ public class MatchPanel : BasePanel
             if (param2.ctlId != 0)
             {
                 var randomIndex = Random.Range(0, 3);
-                TimerMgr.StartSimpletTimer(Random.Range(mins[randomIndex], maxs[randomIndex]), () =>
+                turnTimers.Add(TimerMgr.StartSimpletTimer(Random.Range(mins[randomIndex], maxs[randomIndex]), () =>
                 {
                     matchItems[index].Turn();
-                });
+                }));
             }
             else
             {
@@ -88,9 +89,11 @@ public class MatchPanel : BasePanel
     public override void Hide()
     {
         base.Hide();
-        // Stops the repeating timer, which would otherwise run int.MaxValue times; reveal timers
-        // are not stopped.
+        // Stops the repeating timer, which would otherwise run int.MaxValue times, and the reveal
+        // timers, so none turns a card of the next match.
         TimerMgr.StopTimer(timer);
+        turnTimers.ForEach(TimerMgr.StopTimer);
+        turnTimers.Clear();
     }
 
     public void OnCloseClick()

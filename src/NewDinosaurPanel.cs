@@ -68,6 +68,7 @@ public class NewDinosaurPanel : BasePanel
         var active = AdManager.Instance.IsEanble(AdType.CoinReward);
         coinRewadBtnGo.SetActive(active);
         continueBigBtnGo.SetActive(!active);
+        continueSmallBtnGo.SetActive(true);
         if (!active)
             TimerMgr.StartSimpletTimer(2.5f, () =>
         {

@@ -32,14 +32,18 @@ public static class TimerMgr
     public static long StartIntervalRepeatTimer(float duration, float interval, int repeatTimes, Action onTimeCall, Action onIntervalCall)
     {
         var co = MonoSingletonBase<CoroutineManager>.Instance.StartCoroutine(StartIntervalRepeatTimerCoroutine(curid, duration, interval, repeatTimes, onTimeCall, onIntervalCall));
-        Timers[curid] = co;
+        // Zero or negative repeats have already ended and removed their id.
+        if (repeatTimes > 0)
+            Timers[curid] = co;
         return curid++;
     }
 
     public static long StartFramesTimer(int frameOut, Action onFrameCall)
     {
         var co = MonoSingletonBase<CoroutineManager>.Instance.StartCoroutine(StartTimerByFrame(curid, frameOut, onFrameCall));
-        Timers[curid] = co;
+        // A frameOut of 0 or less has already called back and removed its id.
+        if (frameOut > 0)
+            Timers[curid] = co;
         return curid++;
     }
     #region corotine

@@ -13,6 +13,7 @@ public class TrackPoint
     public TrackPointType trackPointType;
     public List<TrackPoint> child = new List<TrackPoint>();
     public int showNum;
+    private bool isSelfShow;
 
     public int GetShowNum()
     {
@@ -21,6 +22,7 @@ public class TrackPoint
 
     public void Show(bool isShow)
     {
+        isSelfShow = isShow;
         showNum = isShow ? 1 : 0;
        for(int i = 0; i < child.Count; i++)
         {
@@ -35,13 +37,14 @@ public class TrackPoint
         redDot.SetActive(showNum>0);
         if(parent != null)
         {
-            // Walks upward so each ancestor re-evaluates against its own children.
-            parent.Show(showNum>0);
+            // Walks upward so each ancestor re-evaluates its own setting against its children.
+            parent.Show(parent.isSelfShow);
         }
     }
 
     public void Clear()
     {
+        isSelfShow = false;
         showNum = 0;
         redDot.SetActive(false);
 

@@ -99,11 +99,16 @@ public static class UIMgr {
 
 
     /// <summary>
-    /// Loads PanelType values 0 to 9 synchronously and leaves them hidden. Dictionary.Add throws if
-    /// a type is already cached, so run this only once and before ShowPanel loads anything.
+    /// Loads PanelType values 0 to 9 synchronously and leaves them hidden; a later call returns at
+    /// once. Dictionary.Add throws if a type is already cached, so run it before ShowPanel loads
+    /// anything.
     /// </summary>
     public static void InitAllPanel()
     {
+        if (isInitAll)
+        {
+            return;
+        }
         for (int i = 0; i < 10; i++)
         {
             GameObject obj = ResourcesManager.Instance.LoadUIPanel(((PanelType)i).ToString());
@@ -127,6 +132,7 @@ public static class UIMgr {
             panel.transform.rotation = Quaternion.identity;
             panel.transform.localScale = Vector3.one;
         }
+        isInitAll = true;
     }
 
     public static bool IsInitAll()

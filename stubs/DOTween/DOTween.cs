@@ -47,9 +47,10 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, float endValue, float duration) =>
             t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
+        // FastBeyond360 takes the end value as it is, so the rotation may run over several turns.
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             new VectorTweener(t, () => t.eulerAngles, v => t.rotation = Quaternion.Euler(v), endValue, duration, Vector3.one)
-                { changeOf = VectorTweener.FastRotation };
+                { changeOf = mode == RotateMode.Fast ? VectorTweener.FastRotation : (s, e) => e - s };
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             new VectorTweener(t, () => t.localEulerAngles, v => t.localRotation = Quaternion.Euler(v), endValue, duration, Vector3.one)
                 { changeOf = VectorTweener.FastRotation };

@@ -15,7 +15,7 @@ namespace DG.Tweening
     // the overshoot, never set by the game), so they end on the end value.
     public enum Ease { Linear, OutSine, OutQuad, InOutQuad, OutExpo, InOutCirc, InFlash, OutFlash }
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
     public enum PathType { CatmullRom }
     public enum PathMode { Full3D }
 
@@ -190,13 +190,13 @@ namespace DG.Tweening
             set(new Vector3(mask.x != 0 ? v.x : cur.x, mask.y != 0 ? v.y : cur.y, mask.z != 0 ? v.z : cur.z));
         }
 
-        // RotateMode.Fast as DOTween computes it: end angles over 360 wrap, then any axis turning more
-        // than 180 degrees is turned the other way round.
+        // RotateMode.Fast, the shortest route: end angles wrap into one turn, then any axis turning
+        // more than 180 degrees is turned the other way round.
         internal static Vector3 FastRotation(Vector3 s, Vector3 e)
         {
             float Axis(float from, float to)
             {
-                float c = (to > 360 ? to % 360 : to) - from, abs = MathF.Abs(c);
+                float c = (to % 360 + 360) % 360 - from, abs = MathF.Abs(c);
                 return abs > 180 ? (c > 0 ? -(360 - abs) : 360 - abs) : c;
             }
             return new Vector3(Axis(s.x, e.x), Axis(s.y, e.y), Axis(s.z, e.z));

@@ -273,15 +273,16 @@ public class ArenaAndMenuJobTests
     public void NewDinosaur_CoinVideoAddsCoins_ContinueSetsMultiplierToUnlockCount()
     {
         // Five rounds played: the Stegosaurus mission is met and unlocked from its item.
-        var output = PlayRun.WithSave("\"coin\":100,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\n" +
+        var output = PlayRun.WithSave("\"coin\":1100,\"play\":5,\"unLockDinasours\":[1]").Run("wait 3\nclick MainMenuPanel OnDinosaurBtnClick\n" +
             "click DinosaurItem:3 OnItemClick\nclick DinosaurPanel OnUnLockBtnClick\nwait 0.5\nshow NewDinosaurPanel\n" +
             "click NewDinosaurPanel CoinRewardClick\nwait 0.6\nshow\nshow NewDinosaurPanel\nclick NewDinosaurPanel OnContinueClick\n" +
-            "show DinosaurPanel\nwait 1.5\nshow\nshow TopInfoPanel\n", seed: 1);
+            "show DinosaurPanel\nwait 1.5\nshow\nshow TopInfoPanel\n" +
+            "click DinosaurItem:2 OnItemClick\nclick DinosaurPanel OnBuyBtnClick\nwait 0.5\nshow NewDinosaurPanel\n", seed: 1);
 
         var panel = PlayRun.After(output, "show NewDinosaurPanel");
         Assert.Equal("on", Value(panel, "showDinasour.dinasourModelGO"));
         Assert.Equal("on", Value(panel, "coinRewadBtnGo"));
-        Assert.Contains("| coins 600 | best 0 | multiplier x1 | dinosaur 3 Stegosaurus | unlocked 1,3 |", PlayRun.After(output, "show"));
+        Assert.Contains("| coins 1600 | best 0 | multiplier x1 | dinosaur 3 Stegosaurus | unlocked 1,3 |", PlayRun.After(output, "show"));
         var rewarded = PlayRun.After(output, "show NewDinosaurPanel", 2);
         Assert.Equal("off", Value(rewarded, "coinRewadBtnGo"));
         Assert.Equal("on", Value(rewarded, "continueBigBtnGo"));
@@ -291,5 +292,8 @@ public class ArenaAndMenuJobTests
         Assert.DoesNotContain("NewDinosaurPanel", after);
         Assert.Contains("| multiplier x2 |", after);
         Assert.Equal("\"X2\"", Value(PlayRun.After(output, "show TopInfoPanel"), "textScoreScale"));
+        // The next new dinosaur offers its video again, and a small continue button beside it.
+        var next = PlayRun.After(output, "show NewDinosaurPanel", 3);
+        Assert.Equal(("on", "off", "on"), (Value(next, "coinRewadBtnGo"), Value(next, "continueBigBtnGo"), Value(next, "continueSmallBtnGo")));
     }
 }

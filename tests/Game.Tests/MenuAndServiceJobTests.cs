@@ -243,6 +243,10 @@ public class MenuAndServiceComponentTests
         Assert.Equal(new[] { true, true, false }, dots.Select(d => d.activeSelf));
         TrackPointMgr.Instance.ClearAllTrackPoint(TrackPointType.p1);
         Assert.DoesNotContain(true, dots.Select(d => d.activeSelf));
+        // A parent set itself keeps its dot when a child is hidden.
+        TrackPointMgr.Instance.SetTrackPoint(TrackPointType.p1, true);
+        second.Show(false);
+        Assert.Equal(new[] { true, false, false }, dots.Select(d => d.activeSelf));
 
         var adaptor = Make<EventAdaptor>("Adaptor");
         var pointer = new PointerEventData(null);

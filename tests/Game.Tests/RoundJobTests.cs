@@ -108,7 +108,7 @@ public class RoundJobTests
     public void PlayRound_CountdownThenAllMove_DragSteers_ClockWarnsAndEnds()
     {
         var output = new PlayRun().Run(Start + "wait 4.6\nshow GameUIPanel\nwait 1\nshow GameUIPanel\nwait 1\nshow GameUIPanel\nwait 1.05\nshow\n" +
-            "drag 300 0\nwait 2\nshow\nwait 8\nshow\nwait 50.4\nshow GameUIPanel\nwait 30\nshow GameUIPanel\nwait 31\nshow\n");
+            "drag 300 0\nwait 2\nshow\ntap 540 200\nwait 2\nshow\nwait 6\nshow\nwait 50.4\nshow GameUIPanel\nwait 30\nshow GameUIPanel\nwait 31\nshow\n");
 
         for (int i = 0; i < 3; i++)
         {
@@ -123,18 +123,21 @@ public class RoundJobTests
         Assert.Contains("round: 119.9 s left", begin);
         Assert.Contains("music: Music_Play |", begin);
         Assert.Contains("round: 117.9 s left", later);
-        var (from, to, moved) = (Dinos(begin), Dinos(later), Dinos(PlayRun.After(output, "show", 3)));
+        var (from, to, moved) = (Dinos(begin), Dinos(later), Dinos(PlayRun.After(output, "show", 4)));
         Assert.Equal(8, from.Count);
         // A rival that starts beside a house stands to smash it first.
         Assert.All(from, d => Assert.NotEqual((d.Value.X, d.Value.Z), (moved[d.Key].X, moved[d.Key].Z)));
         // Heading north at the start, the player turns east with the drag.
         Assert.True(to["Player"].X - from["Player"].X > 10 && Math.Abs(to["Player"].Z - from["Player"].Z) < 3, begin + later);
+        // A tap after the drag steers toward the tap point, below the player on the screen.
+        var tapped = Dinos(PlayRun.After(output, "show", 3));
+        Assert.True(to["Player"].Z - tapped["Player"].Z > 10 && Math.Abs(tapped["Player"].X - to["Player"].X) < 8, later + PlayRun.After(output, "show", 3));
 
         var warn59 = PlayRun.After(output, "show GameUIPanel", 4);
         Assert.Equal(("on", "off"), (Value(warn59, "tips[2]"), Value(warn59, "tips[1]")));
         var warn29 = PlayRun.After(output, "show GameUIPanel", 5);
         Assert.Equal(("off", "on"), (Value(warn29, "tips[2]"), Value(warn29, "tips[1]")));
-        var end = PlayRun.After(output, "show", 4);
+        var end = PlayRun.After(output, "show", 5);
         Assert.StartsWith("panels: TopInfoPanel, GameOverPanel\n", end);
         Assert.DoesNotContain("round:", end);
     }

@@ -470,11 +470,13 @@ public class RuleTests
         }
         PlayerPrefs.SetInt("AddPropByLottery", 0);
 
+        // At level 3 (level attack 10) the boost keeps the level attack.
+        player.BaseScoreCount = 250;
         foreach (int sector in new[] { 1, 5 })
         {
             int attack = player.dinosaurMove.attack;
             Land(sector);
-            Assert.Equal(SelfAnimalData.Instance.GetAttack(1) + attack, player.dinosaurMove.attack);
+            Assert.Equal(SelfAnimalData.Instance.GetAttack(1) + 10 + attack, player.dinosaurMove.attack);
         }
         Assert.Equal(1500, Info.coin);
 
@@ -489,6 +491,52 @@ public class RuleTests
         Land(6);
         Assert.Equal(5000, Info.coin);
         Info.unLockDinasours = new List<int> { 1 };
+
+        // A spin turns the wheel seven times and more before it stops on the drawn sector.
+        lottery.Spin(true);
+        float turned = 0, last = lottery.lottery.transform.eulerAngles.z;
+        for (int i = 0; i < 9 * 30; i++)
+        {
+            Host.Frame();
+            float angle = lottery.lottery.transform.eulerAngles.z;
+            turned += Math.Abs((angle - last + 540) % 360 - 180);
+            last = angle;
+        }
+        Assert.InRange(turned, 7 * 360, 8 * 360);
+    }
+
+    [Fact]
+    public void EffectsShowAfterTheirDelayAgainWhenReplayedAndLeaveWithTheirParent()
+    {
+        Scene();
+        var effects = GamePSPool.Instance;
+        var played = new GamePSParam("RuleEffect", 0.5f, Vector3.one);
+        void Frames(float seconds)
+        {
+            for (int i = 0; i < seconds * 30; i++)
+            {
+                effects.LateUpdateFrame(1 / 30f);
+            }
+        }
+        effects.PlayPS(played);
+        var first = played.psTrans;
+        Frames(0.2f);
+        Assert.True(first.gameObject.activeSelf);
+        Frames(0.5f);
+        Assert.Null(played.psTrans);
+        effects.PlayPS(played);
+        Frames(0.2f);
+        Assert.True(played.psTrans.gameObject.activeSelf);
+        Frames(0.5f);
+
+        // Destroyed with its parent, the effect leaves the list when its recycle time is up.
+        var parent = new GameObject("EffectParent").transform;
+        effects.PlayPS(new GamePSParam("RuleEffect", 0.5f, parent));
+        Frames(0.2f);
+        Object.Destroy(parent.gameObject);
+        Host.Frame();
+        Frames(0.5f);
+        Assert.False(effects.TryRecycle("RuleEffect"));
     }
 
     [Fact]
