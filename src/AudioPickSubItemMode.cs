@@ -13,9 +13,3 @@ public enum AudioPickSubItemMode
     StartLoopSequenceWithFirst,
     RandomNotSameTwiceOddsEvens
 }
-
-public enum AudioSubItemType
-{
-    Clip,
-    Item
-}
