@@ -5,13 +5,13 @@ public static class GameExtension
     public static int GetDailyGiftTimes(this LorbetraSdkUtil self)
     {
         // Returns 20 whenever the Java call fails, for example outside Android.
-        int channel = 20;
+        int dailyGiftTimes = 20;
         try
         {
             using (var ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
                 var curActivity = ajc.GetStatic<AndroidJavaObject>("currentActivity");
-                channel = curActivity.Call<int>("unityGetDailyGiftTimes");
+                dailyGiftTimes = curActivity.Call<int>("unityGetDailyGiftTimes");
             }
         }
         catch (System.Exception e)
@@ -19,6 +19,6 @@ public static class GameExtension
             Debug.LogError("Unity-unityGetDailyGiftTimes:" + e);
         }
 
-        return channel;
+        return dailyGiftTimes;
     }
 }

@@ -43,8 +43,7 @@ public class GamePSPool : MonoBehaviour {
             return null;
         }
 
-        Transform psTrans = null;
-        psTrans = gamePSPool.Spawn(psParam.psName);
+        Transform psTrans = gamePSPool.Spawn(psParam.psName);
 
         if (psTrans == null)
         {

@@ -189,7 +189,6 @@ public class GameUIPanel : BasePanel
 
 
         nameItems = new List<DinosaurNameItem>();
-        List<DinosaurControllerBase> _dinosaurs = GameMgr.Instance.dinosourList;
 
         for (int i = 0; i < 8; i++)
         {
