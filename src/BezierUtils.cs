@@ -10,7 +10,7 @@ public class BezierUtils
     /// <param name="p0">P0.</param>
     /// <param name="p1">P1.</param>
     /// <param name="p2">P2.</param>
-    public static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+    public static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
     {
         // Quadratic form (1-t)²p0 + 2(1-t)t·p1 + t²p2; at t = 0.5 that is 0.25p0 + 0.5p1 + 0.25p2.
         float u = 1 - t;
@@ -30,8 +30,7 @@ public class BezierUtils
         // gives t = 0.25, 0.5, 0.75, 1.
         for (int i = 1; i <= segmentNum; i++)
         {
-            Vector3 pixel = CalculateCubicBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
-            path[i - 1] = pixel;
+            path[i - 1] = CalculateQuadraticBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
         }
 
         return path;

@@ -89,7 +89,7 @@ public class Coin : MonoBehaviour {
         ctrlPos.y += 25;
         bool isToTarget = false;
         bezierTween = DOVirtual.Float(0, 1, coinTime, (val) => {
-            var currPos = BezierUtils.CalculateCubicBezierPoint(val, startPos, ctrlPos, targetPos);
+            var currPos = BezierUtils.CalculateQuadraticBezierPoint(val, startPos, ctrlPos, targetPos);
             // Once within about 0.3 units of the target, x and z lock onto the target and only the
             // height keeps following the curve.
             if ((currPos - targetPos).sqrMagnitude < 0.1f) {

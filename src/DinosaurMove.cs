@@ -416,8 +416,7 @@ public class DinosaurMove : MonoBehaviour
 		// 获取身体的大小
 	public float GetBodySize()
 	{
-		var size = capsuleCollider.height * bodyScale;
-		return size;
+		return capsuleCollider.height * bodyScale;
 	}
 
 

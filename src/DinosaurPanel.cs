@@ -84,14 +84,13 @@ public class DinosaurPanel : BasePanel
         }
         curItem = dinosaurItem;
 
-        // id2 is the candidate character and id1 the character currently in use; the comparison
-        // flags only the stats where the candidate is strictly better.
-        var id2 = int.Parse(curItem.id);
-        var id1 = SingletonBase<PlayerData>.Instance.playerData.playerInfo.dinasourId;
+        // The comparison flags only the stats where the candidate is strictly better.
+        var candidateId = int.Parse(curItem.id);
+        var currentId = SingletonBase<PlayerData>.Instance.playerData.playerInfo.dinasourId;
         List<bool> isShowTips = new List<bool>();
-        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetBodySize(id2) > SingletonBase<SelfAnimalData>.Instance.GetBodySize(id1));
-        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetAttack(id2) > SingletonBase<SelfAnimalData>.Instance.GetAttack(id1));
-        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetMoveSpeed(id2) > SingletonBase<SelfAnimalData>.Instance.GetMoveSpeed(id1));
+        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetBodySize(candidateId) > SingletonBase<SelfAnimalData>.Instance.GetBodySize(currentId));
+        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetAttack(candidateId) > SingletonBase<SelfAnimalData>.Instance.GetAttack(currentId));
+        isShowTips.Add(SingletonBase<SelfAnimalData>.Instance.GetMoveSpeed(candidateId) > SingletonBase<SelfAnimalData>.Instance.GetMoveSpeed(currentId));
         float delay = 0;
         for (int i = 0; i < isShowTips.Count; i++)
         {
@@ -349,7 +348,6 @@ public class DinosaurPanel : BasePanel
                 // Setting useId keeps closing the panel from undoing the trial.
                 useId = id;
                 Refresh();
-                var name = SingletonBase<SelfAnimalData>.Instance.GetName(id);
                 SingletonBase<PlayerData>.Instance.AddTryDinosaurCount();
                 CollectInfoEvent.SendEvent(CollectEventType.RewardVideoAD, ADSpot.TryUseDinosaur.ToString(), "success");
             }

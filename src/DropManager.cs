@@ -17,10 +17,10 @@ public class DropManager : MonoSingletonBase<DropManager>
         var maxCoin = 5;
         // At most five coins are spawned; for a value of 12 each coin starts at 12/5 = 2, then the
         // remainder of 2 adds one to the first two, giving 3,3,2,2,2.
-        var num = (coinVal <= maxCoin) ? coinVal : maxCoin;
-        int[] coinArr = new int[num];
+        var coinCount = (coinVal <= maxCoin) ? coinVal : maxCoin;
+        int[] coinArr = new int[coinCount];
         var remainer = coinVal % maxCoin;
-        for (int ii = 0; ii < num; ii++)
+        for (int ii = 0; ii < coinCount; ii++)
         {
             var val = coinVal / maxCoin;
             // When the value is under five each coin is worth 1, so the coin count equals the
@@ -36,7 +36,7 @@ public class DropManager : MonoSingletonBase<DropManager>
             }
         }
         var dir = CharacterMgr.Instance.transform.forward.normalized;
-        for (int ii = 0; ii < num; ii++)
+        for (int ii = 0; ii < coinCount; ii++)
         {
             var trans = pool.Spawn("Coin");
             trans.gameObject.SetActive(true);
