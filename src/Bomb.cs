@@ -29,12 +29,12 @@ public class Bomb : PropBase
         timer = 0;
 
         //播放特效
-        GamePSParam psShield = new GamePSParam("DaoJu_DaoDan_BZ", 2f, transform.position);
-        GamePSPool.Instance.PlayPS(psShield);
+        GamePSParam psParam = new GamePSParam("DaoJu_DaoDan_BZ", 2f, transform.position);
+        GamePSPool.Instance.PlayPS(psParam);
 
         // Casting a sphere of radius 10 over distance 10 reaches up to about 20 units ahead along
         // forward. Layers 12 and 0 are searched; at most 20 hits are read.
-        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.transform.forward, attackCheckRaycastHitArr, radius, (1 << 12) | (1 << 0));
+        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.forward, attackCheckRaycastHitArr, radius, (1 << 12) | (1 << 0));
         if(hitCount > 0)
         {
             for(int i = 0; i < hitCount; i++)

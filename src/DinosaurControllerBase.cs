@@ -109,8 +109,7 @@ public class DinosaurControllerBase : MonoBehaviour {
             lv = curDinasourMaxLevel;
         }
         else {
-            var val = curDinasourMaxLevel;
-            lv = DataProperyTool.GetMaxNPCDinosourLevel(CharacterMgr.Instance.DinasourLevel, val, infoData.difficultyType);
+            lv = DataProperyTool.GetMaxNPCDinosourLevel(CharacterMgr.Instance.DinasourLevel, curDinasourMaxLevel, infoData.difficultyType);
         }
 
         lv = (lv < 1 ? 1 : lv);
@@ -239,9 +238,9 @@ public class DinosaurControllerBase : MonoBehaviour {
             for (int i = 0; i < rayHitCount; i++) {
                 var raycastHit = coinHitArr[i];
                 if (raycastHit.transform.CompareTag("Prop")) {
-                    var o = raycastHit.transform.GetComponent<Coin>();
-                    if (o != null) {
-                        o.GetCoin(this);
+                    var coin = raycastHit.transform.GetComponent<Coin>();
+                    if (coin != null) {
+                        coin.GetCoin(this);
                     }
                 }
             }
@@ -374,8 +373,8 @@ public class DinosaurControllerBase : MonoBehaviour {
         }
 
         if (isPlayHitEffct) {
-            var ps = (selfTransform.position + otherDinosour.selfTransform.position) / 2;
-            var eff = new GamePSParam("TX_Attack01", 2f, ps);
+            var pos = (selfTransform.position + otherDinosour.selfTransform.position) / 2;
+            var eff = new GamePSParam("TX_Attack01", 2f, pos);
             GamePSPool.Instance.PlayPS(eff);
         }
     }

@@ -43,12 +43,12 @@ public class MatchPanel : BasePanel
         for (int i = 0; i < matchItems.Count; i++)
         {
             // The chosen entry is removed below, so no dinosaur appears twice.
-            var param2 = list[Random.Range(0, list.Count)];
-            matchItems[i].Init(param2);
+            var dinosaurInfo = list[Random.Range(0, list.Count)];
+            matchItems[i].Init(dinosaurInfo);
             // Copy of i so each timer callback turns its own card.
             var index = i;
             // Entries with ctlId 0 turn at once; the rest flip after a random delay.
-            if (param2.ctlId != 0)
+            if (dinosaurInfo.ctlId != 0)
             {
                 var randomIndex = Random.Range(0, 3);
                 turnTimers.Add(TimerMgr.StartSimpletTimer(Random.Range(mins[randomIndex], maxs[randomIndex]), () =>
@@ -60,7 +60,7 @@ public class MatchPanel : BasePanel
             {
                 matchItems[index].TurnImmediate();
             }
-            list.Remove(param2);
+            list.Remove(dinosaurInfo);
         }
 
         var curDotCount = 0;

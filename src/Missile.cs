@@ -64,12 +64,12 @@ public class Missile : PropBase
     void Explode()
     {
         //播放特效
-        GamePSParam psShield = new GamePSParam("MoGuYun", 2f, transform.position);
-        GamePSPool.Instance.PlayPS(psShield);
+        GamePSParam psParam = new GamePSParam("MoGuYun", 2f, transform.position);
+        GamePSPool.Instance.PlayPS(psParam);
 
         // Cast distance is only 0.1, so this is essentially a sphere of radius 17 around the
         // impact point on layers 12 and 0, with at most 20 hits read.
-        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.transform.forward, attackCheckRaycastHitArr, 0.1f, (1 << 12) | (1 << 0));
+        int hitCount = Physics.SphereCastNonAlloc(transform.position, radius, transform.forward, attackCheckRaycastHitArr, 0.1f, (1 << 12) | (1 << 0));
         if (hitCount > 0)
         {
             for (int i = 0; i < hitCount; i++)

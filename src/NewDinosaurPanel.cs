@@ -33,7 +33,7 @@ public class NewDinosaurPanel : BasePanel
     {
         base.Hide();
         imgContinue.gameObject.SetActive(false);
-        imgCaiDai.gameObject.SetActive(false);
+        imgCaiDai.SetActive(false);
         GameMgr.Instance.SetDefaultShadowQuality();
         CameraFollow.Instance.gameObject.SetActive(true);
         RenderSettings.fog = true;
@@ -61,7 +61,7 @@ public class NewDinosaurPanel : BasePanel
         });
         TimerMgr.StartSimpletTimer(0.45f, () =>
         {
-            imgCaiDai.gameObject.SetActive(true);
+            imgCaiDai.SetActive(true);
         });
         CameraFollow.Instance.gameObject.SetActive(false);
         // With coin reward ads on, the reward button replaces the big continue button.

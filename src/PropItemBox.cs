@@ -126,7 +126,7 @@ public class PropItemBox : PlanetObjBase
         }
 
         //播放 宝箱被击爆的特效
-        GamePSParam psShield = new GamePSParam("DaoJu_Box_02", 2f, transform.position);
-        GamePSPool.Instance.PlayPS(psShield);
+        GamePSParam psParam = new GamePSParam("DaoJu_Box_02", 2f, transform.position);
+        GamePSPool.Instance.PlayPS(psParam);
     }
 }

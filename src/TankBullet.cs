@@ -45,8 +45,8 @@ public class TankBullet : MonoBehaviour
 
         // The hit effect appears halfway between the bullet and the dinosaur.
         Vector3 pos = (selfTransform.position + dinosaur.selfTransform.position) / 2;
-        GamePSParam psShield = new GamePSParam("TX_Attack01", 2, pos);
-        GamePSPool.Instance.PlayPS(psShield);
+        GamePSParam psParam = new GamePSParam("TX_Attack01", 2, pos);
+        GamePSPool.Instance.PlayPS(psParam);
 
         dinosaur.SubAttackByProp(attack);
     }

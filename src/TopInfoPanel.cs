@@ -86,13 +86,12 @@ public class TopInfoPanel : BasePanel
         {
             Instance = this;
         }
-        GameMgr gameMgr = GameMgr.Instance;
 
         // The "GamePSPool" pool must already be registered when Init runs.
         psPool = PoolManager.Pools["GamePSPool"];
 
         PlayerInfoParam playerInfo = SingletonBase<PlayerData>.Instance.playerData.playerInfo;
-        textTime.text = gameMgr.maxGamePlayTime.ToString();
+        textTime.text = GameMgr.Instance.maxGamePlayTime.ToString();
         textCoin.text = playerInfo.coin.ToString();
         oldCoinCount = playerInfo.coin;
         textScore.text = playerInfo.highScore.ToString();
@@ -169,8 +168,8 @@ public class TopInfoPanel : BasePanel
     /// </summary>
     public void StartGameHandle()
     {
-        btnSetting.gameObject.SetActive(false);
-        timer.gameObject.SetActive(true);
+        btnSetting.SetActive(false);
+        timer.SetActive(true);
 
         imgTimeBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, "icon-daojishi-hei");
         imgTimerBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, "icon-daojishi-hei 1");
@@ -192,8 +191,8 @@ public class TopInfoPanel : BasePanel
     public void GameOverHandle()
     {
         textTimer.text = "00:00";
-        btnSetting.gameObject.SetActive(true);
-        timer.gameObject.SetActive(false);
+        btnSetting.SetActive(true);
+        timer.SetActive(false);
     }
 
     /// <summary>
@@ -338,17 +337,17 @@ public class TopInfoPanel : BasePanel
     {
         var scoreTextObj = scoreText.transform.parent;
 
-        scoreTextObj.transform.localPosition = new Vector3(0, 330, 0);
+        scoreTextObj.localPosition = new Vector3(0, 330, 0);
         scoreText.color = Color.white;
-        scoreTextObj.transform.DOLocalMoveY(450, 0.3f).SetEase(Ease.OutExpo);
+        scoreTextObj.DOLocalMoveY(450, 0.3f).SetEase(Ease.OutExpo);
 
         yield return new WaitForSeconds(0.3f);
-        scoreTextObj.transform.DOScale(new Vector3(1.8f, 1.8f, 1.8f), 0.1f);
+        scoreTextObj.DOScale(new Vector3(1.8f, 1.8f, 1.8f), 0.1f);
         yield return new WaitForSeconds(0.1f);
-        scoreTextObj.transform.DOScale(Vector3.one, 0.2f);
+        scoreTextObj.DOScale(Vector3.one, 0.2f);
 
         yield return new WaitForSeconds(1);
-        scoreTextObj.transform.DOLocalMoveY(620, 0.3f).SetEase(Ease.Linear);
+        scoreTextObj.DOLocalMoveY(620, 0.3f).SetEase(Ease.Linear);
 
         DOVirtual.Float(1, 0, 0.3f, (val) => {
             scoreText.color = new Color(1, 1, 1, val);
@@ -419,7 +418,7 @@ public class TopInfoPanel : BasePanel
         {
             TimerMgr.StopTimer(hitScoreTimer);
         }
-        hitScoreTimer = TimerMgr.StartSimpletTimer((0.8f), () =>
+        hitScoreTimer = TimerMgr.StartSimpletTimer(0.8f, () =>
         {
             scoreTransform.gameObject.SetActive(false);
             psPool.Despawn(scoreTransform);
