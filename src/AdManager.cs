@@ -25,8 +25,7 @@ public class AdManager : MonoSingletonBase<AdManager>
     /// <returns></returns>
     public bool IsEanble(AdType adType)
     {
-        bool isShowAds = BuildSetting.Instance.IsShowAds;
-        if (!isShowAds)
+        if (!BuildSetting.Instance.IsShowAds)
         {
             return false;
         }

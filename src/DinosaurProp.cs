@@ -41,8 +41,7 @@ public class DinosaurProp : MonoBehaviour
 
     public void AddProp()
     {
-        var propType = GetRandomProp();
-        curPropType = propType;
+        curPropType = GetRandomProp();
         if (!dinosourController.isNpc)
         {
             GameUIPanel.Instance.RefreshProp();
@@ -61,8 +60,7 @@ public class DinosaurProp : MonoBehaviour
 
     public void AddDamageProp()
     {
-        PropType damageProp = GetDamagePropType();
-        curPropType = damageProp;
+        curPropType = GetDamagePropType();
         if (!dinosourController.isNpc)
         {
             GameUIPanel.Instance.RefreshProp();
@@ -141,8 +139,7 @@ public class DinosaurProp : MonoBehaviour
         var curRank = GameMgr.Instance.GetCurRank(dinosourController);
         // Which props can appear depends on the current rank and the integer part of ScoreScale.
         var list = SingletonBase<PropData>.Instance.GetEligiblePropIdList(curRank, scoreScale);
-        var prop = SingletonBase<PropData>.Instance.GetPropByWeight(list);
-        return prop;
+        return SingletonBase<PropData>.Instance.GetPropByWeight(list);
     }
 
 

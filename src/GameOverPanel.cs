@@ -292,7 +292,7 @@ public class GameOverPanel : BasePanel
         }
 
         scoreTxt.text = scoreCount.ToString();
-        scoreScaleTxt.text = ("X" + param.scoreScale).ToString();
+        scoreScaleTxt.text = "X" + param.scoreScale;
         param.score += scoreCount;
         addScore = scoreCount;
 
@@ -372,7 +372,7 @@ public class GameOverPanel : BasePanel
 
         for (int i = 0; i < showList.Count; i++)
         {
-            Component item = showList[i];
+            CoinAddItem item = showList[i];
             item.transform.localPosition = new Vector3(1500, -i * 100, 0);
             item.transform.DOLocalMove(new Vector3(0, -i * 100, 0), 0.3f).SetDelay(i * 0.2f);
         }

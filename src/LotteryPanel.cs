@@ -222,30 +222,30 @@ public class LotteryPanel : BasePanel
         // updates only if the wheel paid out.
         if (currentCoin != oldCoinCount)
         {
-            PlayerInfoParam a = PlayerData.Instance.playerData.playerInfo;
-            CharacterMgr.Instance.CoinChangAction(a.coin);
+            PlayerInfoParam playerInfo = PlayerData.Instance.playerData.playerInfo;
+            CharacterMgr.Instance.CoinChangAction(playerInfo.coin);
         }
     }
 
     void RefreshCoin()
     {
-        PlayerInfoParam a = PlayerData.Instance.playerData.playerInfo;
-        textcoin.SetText(a.coin.ToString());
-        oldCoinCount = a.coin;
+        PlayerInfoParam playerInfo = PlayerData.Instance.playerData.playerInfo;
+        textcoin.SetText(playerInfo.coin.ToString());
+        oldCoinCount = playerInfo.coin;
     }
 
 
     void RecordFirstCoins()
     {
-        PlayerInfoParam a = PlayerData.Instance.playerData.playerInfo;
-        textcoin.SetText(a.coin.ToString());
-        currentCoin = a.coin;
+        PlayerInfoParam playerInfo = PlayerData.Instance.playerData.playerInfo;
+        textcoin.SetText(playerInfo.coin.ToString());
+        currentCoin = playerInfo.coin;
     }
 
-    private void ShowButtons(bool isShow1, bool isShow2, bool isShow3)
+    private void ShowButtons(bool showFree, bool showVideo, bool showAgainVideo)
     {
-        freeBtns.SetActive(isShow1);
-        videoBtns.SetActive(isShow2);
-        againVideobtns.SetActive(isShow3);
+        freeBtns.SetActive(showFree);
+        videoBtns.SetActive(showVideo);
+        againVideobtns.SetActive(showAgainVideo);
     }
 }

@@ -65,18 +65,17 @@ public class PropData : ICSVData<PropData> {
             allWeight += weight;
         }
         float random = UnityEngine.Random.value;
-        float temp = 0;
+        float weightSum = 0;
         int selectIndex = 0;
         for (int i = 0; i < weightList.Count; i++) {
-            temp += weightList[i];
-            float center = (temp / allWeight);
-            if (random <= center) {
+            weightSum += weightList[i];
+            float share = weightSum / allWeight;
+            if (random <= share) {
                 selectIndex = i;
                 break;
             }
         }
         int propId = idList[selectIndex];
-        PropType weightPropType = GetPropType(propId);
-        return weightPropType;
+        return GetPropType(propId);
     }
 }

@@ -21,7 +21,7 @@ public class ShowDinosaurModel : MonoBehaviour
             UnLoadModel();
             this.id = id;
             string prefabName = SingletonBase<SelfAnimalData>.Instance.GetPrefabName(id);
-            GameObject loadModle = MonoSingletonBase<ResourcesManager>.Instance.LoadModel(prefabName) as GameObject;
+            GameObject loadModle = MonoSingletonBase<ResourcesManager>.Instance.LoadModel(prefabName);
             loadModle.transform.SetParent(container);
             loadModle.transform.localPosition = Vector3.zero;
             loadModle.transform.localRotation = Quaternion.identity;
@@ -33,8 +33,7 @@ public class ShowDinosaurModel : MonoBehaviour
 
             // The camera distance and angle are set per dinosaur from GameOverCameraData.
             cameraTransform.localPosition = SingletonBase<GameOverCameraData>.Instance.GetCameraDistance(id);
-            Quaternion rotaion = Quaternion.Euler(SingletonBase<GameOverCameraData>.Instance.GetCameraAngle(id));
-            cameraTransform.localRotation = rotaion;
+            cameraTransform.localRotation = Quaternion.Euler(SingletonBase<GameOverCameraData>.Instance.GetCameraAngle(id));
         }
     }
 

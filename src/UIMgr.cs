@@ -109,11 +109,10 @@ public static class UIMgr {
         {
             return;
         }
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < (int)PanelType.Count; i++)
         {
             GameObject obj = ResourcesManager.Instance.LoadUIPanel(((PanelType)i).ToString());
-            BasePanel panel = null;
-            panel = obj.GetComponent<BasePanel>();
+            BasePanel panel = obj.GetComponent<BasePanel>();
             panel.Init();
             panel.gameObject.SetActive(false);
             panelDict.Add((PanelType)i, panel);
