@@ -194,7 +194,7 @@ public class GameUIPanel : BasePanel
         {
             RectTransform go = ResourcesManager.Instance.LoadUIItem("DinosaurNameItem").GetComponent<RectTransform>();
             go.SetParent(nameItmeContent.transform);
-            go.transform.localPosition = Vector3.zero;
+            go.localPosition = Vector3.zero;
             DinosaurNameItem dinosaurItem = go.GetComponent<DinosaurNameItem>();
             nameItems.Add(dinosaurItem);
         }
@@ -205,18 +205,18 @@ public class GameUIPanel : BasePanel
         {
             RectTransform go = ResourcesManager.Instance.LoadUIItem("ItemItem").GetComponent<RectTransform>();
             go.SetParent(ItemContent.transform);
-            go.transform.localPosition = Vector3.zero;
+            go.localPosition = Vector3.zero;
             // Slots sit 320 apart starting at 0, so index 2 is at x 640 when rolling starts.
-            go.transform.localPosition = new Vector3(go.localPosition.x + (i * 320), go.localPosition.y, go.localPosition.z);
-            ItemItem temp = go.GetComponent<ItemItem>();
-            temp.Init(i); //初始试图
-            itemItems.Add(temp);
+            go.localPosition = new Vector3(go.localPosition.x + (i * 320), go.localPosition.y, go.localPosition.z);
+            ItemItem itemItem = go.GetComponent<ItemItem>();
+            itemItem.Init(i); //初始试图
+            itemItems.Add(itemItem);
         }
 
 
-        RectTransform go1 = ResourcesManager.Instance.LoadUIItem("PropPosItem").GetComponent<RectTransform>();
-        go1.SetParent(propItemContent.transform);
-        propPosItem = go1.GetComponent<PropPosItem>();
+        RectTransform propPosRect = ResourcesManager.Instance.LoadUIItem("PropPosItem").GetComponent<RectTransform>();
+        propPosRect.SetParent(propItemContent.transform);
+        propPosItem = propPosRect.GetComponent<PropPosItem>();
         propPosItem.gameObject.SetActive(false);
     }
 

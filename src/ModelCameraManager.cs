@@ -108,10 +108,10 @@ public class ModelCameraManager : MonoSingletonBase<ModelCameraManager>
             var go = MonoSingletonBase<ResourcesManager>.Instance.LoadModel(pName).transform;
             go.gameObject.SetActive(true);
             go.SetParent(modelCamera.transform);
-            go.transform.localPosition = modelPoss[i];
+            go.localPosition = modelPoss[i];
             go.name = i.ToString();
             go.Rotate(new Vector3(45, 221, 21));
-            go.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+            go.localScale = new Vector3(0.4f, 0.4f, 0.4f);
             modeTrans.Add(go);
         }
 
@@ -169,7 +169,7 @@ public class ModelCameraManager : MonoSingletonBase<ModelCameraManager>
         }
         go.gameObject.SetActive(true);
         go.SetParent(modelCamera.transform);
-        go.transform.localPosition = modelPoss[0];
+        go.localPosition = modelPoss[0];
         go.name = name;
         go.Rotate(new Vector3( go.localPosition.x, 150, go.localPosition.y));
 
