@@ -41,6 +41,6 @@ public class ADInterface : MonoSingletonBase<ADInterface>
     /// </summary>
     private static CollectEventType ToEventType(ADType adType)
     {
-        return (CollectEventType)(int)adType;
+        return (CollectEventType)adType;
     }
 }
